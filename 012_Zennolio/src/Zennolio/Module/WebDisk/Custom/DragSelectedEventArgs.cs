@@ -1,0 +1,36 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Zennolio.Module.WebDisk.Custom
+{
+    /// <summary>
+    /// Carries the items picked by a drag selection.
+    /// </summary>
+    public class DragSelectedEventArgs:EventArgs
+    {
+        IList _slectedItems;
+        public IList SlectedItems
+        {
+            get
+            {
+                return _slectedItems;
+            }
+            private set
+            {
+                _slectedItems = value;
+            }
+        }
+
+        public DragSelectedEventArgs(IList selectedItems)
+        {
+            // A null list is rejected, so SlectedItems is never null. The list is kept by
+            // reference.
+            if (selectedItems == null)
+            {
+                throw new ArgumentNullException("selectedItems");
+            }
+            this.SlectedItems = selectedItems;
+        }
+    }
+}
