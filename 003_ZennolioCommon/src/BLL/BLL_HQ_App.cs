@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Zennolio.Common.SQLite;
-using Zennolio.Common.Function;
 using System.Data;
 using System.Data.SQLite;
 using Zennolio.Common.Model;

@@ -193,9 +193,7 @@ namespace Zennolio.Common.BLL
             StringBuilder strSQL = new StringBuilder();
             strSQL.Append("select * from HQCS_UserNew ORDER BY CreateDate DESC LIMIT 1");
             SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteReader(strSQL.ToString());
-            // Columns are read without calling Read() first, which relies on the helper's reader
-            // being placed on the first row.
-            if (SqLitedr.HasRows)
+            if (SqLitedr.Read())
             {
                 try
                 {
@@ -340,7 +338,7 @@ namespace Zennolio.Common.BLL
             StringBuilder strSQL = new StringBuilder();
             strSQL.Append("select * from HQCS_UserNew where ID=" + id + "");
             SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteReader(strSQL.ToString());
-            if (SqLitedr.HasRows)
+            if (SqLitedr.Read())
             {
                 try
                 {

@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using Zennolio.Common.DAL;
 using Microsoft.Practices.Prism;
 
 

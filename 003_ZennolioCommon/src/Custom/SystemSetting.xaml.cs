@@ -1,5 +1,4 @@
 using Zennolio.Common;
-using Zennolio.Common.MessageBoxCustom;
 using System;
 using System.Collections.Generic;
 using System.IO;

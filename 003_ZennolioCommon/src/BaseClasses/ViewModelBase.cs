@@ -1,0 +1,110 @@
+using System;
+using System.ComponentModel;
+using System.Configuration;
+using System.Net;
+using System.Text;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.ServiceLocation;
+
+namespace Zennolio.Common.BaseClasses
+{
+    /// <summary>
+    /// 视图模型基类 -- the program's event aggregator, change notification, the entity a view
+    /// model edits, the network state (0 = online) and the login cookies that every view model shares.
+    /// </summary>
+    public class ViewModelBase<T> : ModuleBase, INotifyPropertyChanged
+    {
+        public IEventAggregator eventAggregator;
+
+        public ViewModelBase()
+        {
+            eventAggregator = ServiceLocator.Current.GetInstance<IEventAggregator>();
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public void RaisePropertyChangedEvent(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// 事件订阅 -- each view model subscribes its events here and calls it itself
+        /// </summary>
+        protected virtual void EventSubscribe()
+        {
+        }
+
+        private T _objectEntity;
+        public T ObjectEntity
+        {
+            get { return _objectEntity; }
+            set { _objectEntity = value; RaisePropertyChangedEvent("ObjectEntity"); }
+        }
+
+        private int _networkState;
+        public int NetworkState
+        {
+            get { return _networkState; }
+            set { _networkState = value; RaisePropertyChangedEvent("NetworkState"); }
+        }
+
+        /// <summary>
+        /// 登录Cookie -- one collection for the whole program, filled by the login
+        /// </summary>
+        public CookieCollection ObsCookieCollection
+        {
+            get { return SharedCookies.Collection; }
+            set { SharedCookies.Collection = value ?? new CookieCollection(); }
+        }
+
+        public static void ChangeConfiguration(string Key, string Value)
+        {
+            try
+            {
+                Configuration cfg = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                AppSettingsSection app = (AppSettingsSection)cfg.GetSection("appSettings");
+                app.Settings.Remove(Key);
+                app.Settings.Add(Key, Value);
+                cfg.Save(ConfigurationSaveMode.Minimal);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// 调用WebAPI -- an HTTP GET of the address, giving the reply's body
+        /// </summary>
+        public StringBuilder CallWebAPI(StringBuilder url)
+        {
+            using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                return new StringBuilder(client.DownloadString(url.ToString()));
+            }
+        }
+
+        /// <summary>
+        /// 下载图片 -- the bytes at the address, or null when it cannot be read
+        /// </summary>
+        public static byte[] BitmapToBytes(string url)
+        {
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    return client.DownloadData(url);
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+
+    internal static class SharedCookies
+    {
+        internal static CookieCollection Collection = new CookieCollection();
+    }
+}

@@ -1,0 +1,154 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.ServiceLocation;
+using Xunit;
+using Zennolio.Common.BaseClasses;
+using Zennolio.Common.BLL;
+using Zennolio.Common.Json;
+using Zennolio.Common.Model;
+
+namespace Zennolio.Tests
+{
+    public class CommonTests
+    {
+        [Fact]
+        public void LoginRecordsAreSavedListedNewestFirstUpdatedAndDeleted()
+        {
+            using (new TempDatabase())
+            {
+                BLL_HQ_User.Initialization();
+                BLL_HQ_User.InsertUserInfo(new HQ_User { ID = 1, UserName = "ann", RealName = "Ann", PassWord = "p1", IsRemmber = "1", IsAutoLogin = "0" });
+                Thread.Sleep(1100);
+                BLL_HQ_User.InsertUserInfo(new HQ_User { ID = 2, UserName = "bob", RealName = "Bob", PassWord = "", IsRemmber = "0", IsAutoLogin = "0" });
+                Assert.Equal(new[] { "bob", "ann" }, BLL_HQ_User.GetLoginRecord().Select(u => u.UserName));
+
+                Thread.Sleep(1100);
+                BLL_HQ_User.InsertUserInfo(new HQ_User { ID = 1, UserName = "ann", RealName = "Ann A", PassWord = "p2", IsRemmber = "1", IsAutoLogin = "1" });
+                HQ_User last = BLL_HQ_User.GetLastLoginInfo();
+                Assert.Equal("ann", last.UserName);
+                Assert.Equal("p2", last.PassWord);
+                Assert.Equal("1", last.IsAutoLogin);
+
+                Assert.Equal(1, BLL_HQ_User.DeleteUser(last));
+                Assert.Equal("bob", BLL_HQ_User.GetLoginRecord().Single().UserName);
+            }
+        }
+
+        [Fact]
+        public void AppsAreKeptPerUser()
+        {
+            using (new TempDatabase())
+            {
+                BLL_HQ_App bll = new BLL_HQ_App();
+                bll.Initialization();
+                bll.InsertApp(new App { AppID = "7", Name = "Maths", Picurl = "p", Remark = "", Score = 4, UserName = "ann", Image = new byte[] { 1 }, AppPath = "", GroupID = 1 });
+                bll.InsertApp(new App { AppID = "8", Name = "Music", Picurl = "p", Remark = "", Score = 3, UserName = "bob", Image = new byte[] { 2 }, AppPath = "", GroupID = 1 });
+
+                App app = bll.GetListApp("ann").Single();
+                Assert.Equal("Maths", app.Name);
+                Assert.Equal(4m, app.Score);
+                Assert.Equal(1, bll.DeleteAllApp("ann"));
+                Assert.Empty(bll.GetListApp("ann"));
+                Assert.Single(bll.GetListApp("bob"));
+            }
+        }
+
+        [Fact]
+        public void ChatRecordsArePagedSearchedAndMarkedRead()
+        {
+            using (new TempDatabase())
+            {
+                BLL_HQ_ChatRecord.Initialization();
+                for (int i = 1; i <= 3; i++)
+                    BLL_HQ_ChatRecord.InsertFileRelation(new ChatRecord { UserName = "ann", FriendName = "bob", MessageType = 1, Message = "<Text>hello " + i + "</Text>", IsRead = false });
+                BLL_HQ_ChatRecord.InsertFileRelation(new ChatRecord { UserName = "bob", FriendName = "ann", MessageType = 1, Message = "<Text>bye</Text>", IsRead = true });
+
+                int total = 0;
+                var page2 = BLL_HQ_ChatRecord.SearchChatRecord("ann", "bob", 2, 2, ref total);
+                Assert.Equal(new[] { "<Text>hello 3</Text>", "<Text>bye</Text>" }, page2.Select(r => r.Message));
+                Assert.Equal(3, total);
+                Assert.Equal(4, BLL_HQ_ChatRecord.GetTotalPage("ann", "bob"));
+
+                Assert.Equal("<Text>bye</Text>", BLL_HQ_ChatRecord.SearchChatRecordByContent("ann", "bob", 10, 1, "bye", ref total).Single().Message);
+                Assert.Equal(4, BLL_HQ_ChatRecord.SearchChatRecordByTime("ann", "bob", 10, 1, DateTime.Now, ref total).Count);
+                Assert.Empty(BLL_HQ_ChatRecord.SearchChatRecordByTime("ann", "bob", 10, 1, DateTime.Now.AddDays(-2), ref total));
+
+                Assert.Equal(3, BLL_HQ_ChatRecord.GetNoReadCount("ann"));
+                BLL_HQ_ChatRecord.UpdateChatRecordStatus("ann", "bob");
+                Assert.Equal(0, BLL_HQ_ChatRecord.GetNoReadCount("ann"));
+            }
+        }
+
+        [Fact]
+        public void RecentContactsKeepTheNewestThree()
+        {
+            using (new TempDatabase())
+            {
+                BLL_Recently_HQ_User.Initialization();
+                foreach (string friend in new[] { "a", "b", "c", "d" })
+                {
+                    BLL_Recently_HQ_User.Insert(new Recently_Hq_User { UserName = "ann", Friend_UserName = friend });
+                    Thread.Sleep(1100);
+                }
+                Assert.Equal(new[] { "b", "c", "d" }, BLL_Recently_HQ_User.Search("ann").Select(u => u.Friend_UserName).OrderBy(f => f));
+            }
+        }
+
+        [Fact]
+        public void JsonObjectReadsTheAppApiReply()
+        {
+            JsonObject json = new JsonObject("{\"isLogin\":true,\"msg\":[{\"ID\":\"12\",\"Name\":\"Maths\",\"Score\":8},{\"ID\":\"13\",\"Name\":\"Art\",\"Score\":6}]}");
+            Assert.Equal("true", json["isLogin"].Value);
+            Assert.Equal(2, json["MSG"].Items.Count);
+            Assert.Equal("Art", json["msg"].Items[1]["name"].Value);
+            Assert.Equal("8", json["msg"].Items[0]["Score"].Value);
+            Assert.Null(json["missing"]);
+        }
+
+        [Fact]
+        public void ValidationRoleFollowsTheModuleSwitch()
+        {
+            ModuleBase module = new ModuleBase();
+            Assert.True(module.ValidationRole("Zennolio.Module.App"));
+            Assert.False(module.ValidationRole("Zennolio.Module.Theme"));
+            Assert.False(module.ValidationRole("Zennolio.Module.Missing"));
+        }
+
+        public class GoodModule : IModule
+        {
+            public void Initialize() { }
+        }
+
+        public class BadModule : IModule
+        {
+            public void Initialize() { throw new InvalidOperationException("broken"); }
+        }
+
+        private static bool LoadAfterLogin(Type webDiskModule)
+        {
+            ServiceLocator.SetLocatorProvider(() => new ActivatorLocator());
+            ModuleCatalog catalog = new ModuleCatalog();
+            foreach (string name in new[] { "App", "Theme", "Logo", "Setting", "Oauth", "PersonalCenter", "Whiteboard", "CaptureScreen", "Experiment", "NewbieGuide", "ToolBox" })
+                catalog.AddModule("Zennolio.Module." + name, typeof(GoodModule));
+            catalog.AddModule("Zennolio.Module.WebDisk", webDiskModule);
+            Zennolio.Common.LoadModule.LoadModule.moduleManager = new ModuleManager(catalog);
+
+            bool? result = null;
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                Zennolio.Common.LoadModule.LoadModule.LoginSuccessLoadModules(res => { result ??= res; done.Set(); });
+                Assert.True(done.WaitOne(5000));
+            }
+            return result.Value;
+        }
+
+        [Fact]
+        public void LoginLoadsEveryModuleAndReportsAFailure()
+        {
+            Assert.True(LoadAfterLogin(typeof(GoodModule)));
+            Assert.False(LoadAfterLogin(typeof(BadModule)));
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using Xunit;
+using Zennolio.Common.SQLite;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Zennolio.Tests
+{
+    /// <summary>Points the program's database at a fresh temporary file for one test.</summary>
+    public sealed class TempDatabase : IDisposable
+    {
+        public TempDatabase()
+        {
+            SqLiteDbHelper.DataBasePath = Path.Combine(Path.GetTempPath(), "zennolio-" + Guid.NewGuid() + ".db");
+            SqLiteDbHelper.HistoryDataBasePath = SqLiteDbHelper.DataBasePath + ".history";
+        }
+
+        public void Dispose()
+        {
+            foreach (string suffix in new[] { "", "-wal", "-shm" })
+                File.Delete(SqLiteDbHelper.DataBasePath + suffix);
+        }
+    }
+}
