@@ -1,7 +1,6 @@
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Modularity;
 using Zennolio.Module.Login.Views;
-using Zennolio.Common.Loger;
 using Zennolio.Common.BaseClasses;
 
 namespace Zennolio.Module.Login

@@ -128,7 +128,7 @@ namespace Zennolio.Tests
 
         private static bool LoadAfterLogin(Type webDiskModule)
         {
-            ServiceLocator.SetLocatorProvider(() => new ActivatorLocator());
+            ActivatorLocator.Use();
             ModuleCatalog catalog = new ModuleCatalog();
             foreach (string name in new[] { "App", "Theme", "Logo", "Setting", "Oauth", "PersonalCenter", "Whiteboard", "CaptureScreen", "Experiment", "NewbieGuide", "ToolBox" })
                 catalog.AddModule("Zennolio.Module." + name, typeof(GoodModule));

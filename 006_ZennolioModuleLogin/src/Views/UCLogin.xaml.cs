@@ -19,6 +19,12 @@ namespace Zennolio.Module.Login.Views
             InitializeComponent();
             vm = new LoginViewModel();
             this.DataContext = vm;
+            txtPassword.Password = vm.CurrentPassword ?? "";
+            vm.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "CurrentPassword" && txtPassword.Password != (vm.CurrentPassword ?? ""))
+                    txtPassword.Password = vm.CurrentPassword ?? "";
+            };
             // Deferred to Input priority so focus is set after the control is loaded and laid out;
             // focusing inside the constructor has no visual target yet.
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Input, new Action(delegate()
@@ -26,6 +32,11 @@ namespace Zennolio.Module.Login.Views
                 Keyboard.Focus(txtUserName);
                 txtUserName.Focus();
             }));
+        }
+
+        private void txtPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            vm.CurrentPassword = txtPassword.Password;
         }
 
         private void txtUserName_SelectionChanged(object sender, SelectionChangedEventArgs e)

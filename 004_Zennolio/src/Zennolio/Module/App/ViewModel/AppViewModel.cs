@@ -1,4 +1,5 @@
 using DragDrop;
+using Zennolio.Module.WebDisk.Views;
 using Microsoft.Practices.Prism.Commands;
 using Zennolio.Common;
 using Zennolio.Common.BLL;
