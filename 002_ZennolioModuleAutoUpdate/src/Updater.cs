@@ -407,8 +407,11 @@ namespace Zennolio.Module.AutoUpdate
 
 
             // 自动更新模块在 
-            string modulePath = Path.Combine(Path.Combine(appRoot, "Modules"),"AutoUpdater.exe");
-            File.Copy(modulePath, desTempUpdater, true);
+            foreach (string modulePath in Directory.GetFiles(Path.Combine(appRoot, "Modules"), "AutoUpdater.*"))
+            {
+                // the program with the files it runs from
+                File.Copy(modulePath, Path.Combine(updatePath, Path.GetFileName(modulePath)), true);
+            }
 
 
             // AutoUpdater.exe 执行路径

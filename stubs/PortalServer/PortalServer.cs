@@ -3,6 +3,8 @@
 //                                   and the user's JSON (a sign-in service is not rebuilt).
 //   /update/...                     the files under www/update (the UpdatePath of App.config).
 //   /experiment/<name>.zip          the folder www/experiment/<name>, zipped when asked for.
+//   /AppApi                         the app web API (AppApi.cs).
+//   /WebDisk                        the web disk's SOAP service (WebDisk.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,10 +58,12 @@ namespace PortalServer
                 string path = context.Request.Url.AbsolutePath;
                 if (path == "/Login")
                     Login(context);
+                else if (path == "/AppApi")
+                    AppApi(context);
                 else if (path.StartsWith("/update/"))
-                    SendFile(response, Path.Combine(Root, "update", Uri.UnescapeDataString(path.Substring(8))));
+                    SendFile(response, Path.Combine(Root, "update", Uri.UnescapeDataString(path.Substring(8)).TrimStart('/')));
                 else if (path.StartsWith("/experiment/") && path.EndsWith(".zip"))
-                    SendZip(response, Path.Combine(Root, "experiment", Uri.UnescapeDataString(path.Substring(12, path.Length - 16))));
+                    SendZip(response, Path.Combine(Root, "experiment", Uri.UnescapeDataString(path.Substring(12, path.Length - 16)).TrimStart('/')));
                 else if (path == "/WebDisk")
                     WebDisk(context);
                 else

@@ -56,13 +56,12 @@ namespace Zennolio.Module.PersonalCenter.ViewModel
         {
             get
             {
-                // The command parameter is cast to UriEnum; the view passes "2", so the cast
-                // depends on how that parameter reaches this lambda.
+                // The view passes "2" as a string; it is parsed into the UriEnum it names.
                 return new DelegateCommand<object>(uriType =>
                     {
                         if (NetworkState == 0)
                         {
-                            UriEnum uri = (UriEnum)uriType;
+                            UriEnum uri = (UriEnum)System.Enum.Parse(typeof(UriEnum), uriType.ToString());
                             OpenWeb(uri);
                         }
                         else
@@ -89,15 +88,15 @@ namespace Zennolio.Module.PersonalCenter.ViewModel
             string url = string.Empty;
             switch (uriType)
             {
-                case UriEnum.registration:
+                case UriEnum.Registration:
                     title = "注册";
                     url = GetUriByKey("Registration");
                     break;
-                case UriEnum.forgotPassword:
+                case UriEnum.ForgotPassword:
                     title = "忘记密码";
                     url = GetUriByKey("ForgotPassword");
                     break;
-                case UriEnum.personalCenter:
+                case UriEnum.Home:
                     title = "个人中心";
                     url = GetUriByKey("Home");
                     break;
@@ -105,7 +104,7 @@ namespace Zennolio.Module.PersonalCenter.ViewModel
 
             // Only the personal-center branch creates the browser window; the other branches reuse
             // cefWebAppWindow, which stays null until a personal-center page has been opened.
-            if (uriType == UriEnum.personalCenter)
+            if (uriType == UriEnum.Home)
             {
                 // Asks for the personal-center data before the browser window opens.
                 eventAggregator.GetEvent<GetUseDataEvent>().Publish(7000);//获取个人中心数据

@@ -607,6 +607,7 @@ namespace Zennolio.Module.Experiment.ViewModel
         {
             var client = new WebClient();
             client.DownloadProgressChanged += client_DownloadProgressChanged;
+            client.DownloadFileCompleted += client_DownloadFileCompleted;
             //下载URL
             var appUri = GetUriByKey("ExperimentDownUri").ToString();
             var downLoadUri = string.Empty;
@@ -713,8 +714,21 @@ namespace Zennolio.Module.Experiment.ViewModel
         /// </summary>
         private void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
+            DownloadChanged(sender, (string)e.UserState, e.ProgressPercentage, false);
+        }
+
+        /// <summary>
+        /// 下载完成事件 -- the file is complete and closed, so it is unpacked now, once
+        /// </summary>
+        private void client_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+        {
+            if (!e.Cancelled && e.Error == null)
+                DownloadChanged(sender, (string)e.UserState, 100, true);
+        }
+
+        private void DownloadChanged(object sender, string curPath, int progressPercentage, bool completed)
+        {
             //获取应用保存路径
-            var curPath = (string)e.UserState;
             var path = Forms.Application.StartupPath + "\\Lab";
 
             if (curPath.Contains("初中物理"))
@@ -728,8 +742,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn1 = e.ProgressPercentage;
-                    if (ProcessValue_btn1 == 100)
+                    ProcessValue_btn1 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\初中物理", ToolsEnum.App1);
                         CZWLState = 2;
@@ -749,8 +763,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 else
                 {
 
-                    ProcessValue_btn2 = e.ProgressPercentage;
-                    if (ProcessValue_btn2 == 100)
+                    ProcessValue_btn2 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\初中化学", ToolsEnum.App2);
                         CZHXState = 2;
@@ -768,8 +782,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn3 = e.ProgressPercentage;
-                    if (ProcessValue_btn3 == 100)
+                    ProcessValue_btn3 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\初中生物", ToolsEnum.App3);
                         CZSWState = 2;
@@ -787,8 +801,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn4 = e.ProgressPercentage;
-                    if (ProcessValue_btn4 == 100)
+                    ProcessValue_btn4 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\高中物理", ToolsEnum.App4);
                         GZWLState = 2;
@@ -806,8 +820,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn5 = e.ProgressPercentage;
-                    if (ProcessValue_btn5 == 100)
+                    ProcessValue_btn5 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\高中化学", ToolsEnum.App5);
                         GZHXState = 2;
@@ -825,8 +839,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn6 = e.ProgressPercentage;
-                    if (ProcessValue_btn6 == 100)
+                    ProcessValue_btn6 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\高中生物", ToolsEnum.App6);
                         GZSWState = 2;
@@ -844,8 +858,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn7 = e.ProgressPercentage;
-                    if (ProcessValue_btn7 == 100)
+                    ProcessValue_btn7 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\幼儿科学", ToolsEnum.App7);
                         YEKXState = 2;
@@ -863,8 +877,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn8 = e.ProgressPercentage;
-                    if (ProcessValue_btn8 == 100)
+                    ProcessValue_btn8 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\小学科学", ToolsEnum.App8);
                         XXKXState = 2;
@@ -882,8 +896,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn9 = e.ProgressPercentage;
-                    if (ProcessValue_btn9 == 100)
+                    ProcessValue_btn9 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\卡诺图", ToolsEnum.App9);
                         KNTState = 2;
@@ -902,8 +916,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 else
                 {
 
-                    ProcessValue_btn10 = e.ProgressPercentage;
-                    if (ProcessValue_btn10 == 100)
+                    ProcessValue_btn10 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\数字逻辑", ToolsEnum.App10);
                         SZLJState = 2;
@@ -921,8 +935,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                 }
                 else
                 {
-                    ProcessValue_btn11 = e.ProgressPercentage;
-                    if (ProcessValue_btn11 == 100)
+                    ProcessValue_btn11 = progressPercentage;
+                    if (completed)
                     {
                         Extract(curPath, path + "\\几何软件", ToolsEnum.App11);
                         JHRJState = 2;

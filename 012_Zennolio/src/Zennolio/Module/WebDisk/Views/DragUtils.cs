@@ -4,7 +4,7 @@ using System.Windows.Media;
 
 namespace Zennolio.Module.WebDisk.Views
 {
-	public static class DragUtils
+	internal static class DragUtils
 	{
 		/// <summary>
 		/// 需求是这样的，越过某些不是我需要的父类对象，去找到指定的父类对象
