@@ -332,7 +332,7 @@ namespace Zennolio.Module.AutoUpdate
             {
                 if (string.IsNullOrEmpty(_callExeName))
                 {
-                    _callExeName = Assembly.GetEntryAssembly().Location.Substring(Assembly.GetEntryAssembly().Location.LastIndexOf(Path.DirectorySeparatorChar) + 1).Replace(".exe", "");
+                    _callExeName = Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location);
 
                 }
                 return _callExeName;
