@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Configuration;
 using System.Net;
 using System.Text;
 using Microsoft.Practices.Prism.Events;
@@ -58,19 +57,12 @@ namespace Zennolio.Common.BaseClasses
             set { SharedCookies.Collection = value ?? new CookieCollection(); }
         }
 
+        /// <summary>
+        /// 修改配置 -- saved to the exe's appSettings as the settings window does
+        /// </summary>
         public static void ChangeConfiguration(string Key, string Value)
         {
-            try
-            {
-                Configuration cfg = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                AppSettingsSection app = (AppSettingsSection)cfg.GetSection("appSettings");
-                app.Settings.Remove(Key);
-                app.Settings.Add(Key, Value);
-                cfg.Save(ConfigurationSaveMode.Minimal);
-            }
-            catch (Exception)
-            {
-            }
+            Zennolio.Common.Custom.SystemSetting.ChangeConfiguration(Key, Value);
         }
 
         /// <summary>
