@@ -58,7 +58,8 @@ namespace Zennolio
                 .AddModule(ModuleNames.PersonalCenter, typeof(Zennolio.Module.PersonalCenter.ModulePersonalCenter))
                 .AddModule(ModuleNames.Experiment, typeof(Zennolio.Module.Experiment.ModuleExperiment))
                 .AddModule(ModuleNames.NewbieGuide, typeof(Zennolio.Module.NewbieGuide.ModuleNewbieGuide))
-                .AddModule(ModuleNames.ToolBox, typeof(Zennolio.Module.ToolBox.ModuleToolBox));
+                .AddModule(ModuleNames.ToolBox, typeof(Zennolio.Module.ToolBox.ModuleToolBox))
+                .AddModule(ModuleNames.WebDisk, typeof(Zennolio.Module.WebDisk.ModuleWebDisk));
             IModuleManager moduleManager = new ModuleManager(catalog);
             container.RegisterInstance(moduleManager);
             Zennolio.Common.LoadModule.LoadModule.moduleManager = moduleManager;

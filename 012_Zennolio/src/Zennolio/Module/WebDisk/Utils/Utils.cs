@@ -242,7 +242,7 @@ namespace Zennolio.Module.WebDisk.Utils
         /// 打开服务
         /// </summary>
         /// <returns></returns>
-        private WebSerWebDiskSoapClient OpenClient()
+        internal WebSerWebDiskSoapClient OpenClient()
         {
             System.ServiceModel.BasicHttpBinding webHttpBinding = new System.ServiceModel.BasicHttpBinding();
             // This is Int32.MaxValue. File bytes come back in one buffered message, and WCF's
@@ -536,15 +536,15 @@ namespace Zennolio.Module.WebDisk.Utils
                     HardDiskPartition diskItem = null;
                     foreach (ManagementObject obj in searcher.Get())
                     {
-                        int driveType = Convert.ToInt32(obj["DriveType"]);
+                        int driveType = System.Convert.ToInt32(obj["DriveType"]);
                         // System.IO.DriveType.Fixed is 3, the same number WMI uses for a local
                         // disk, so the two codes can be compared directly.
-                        if (driveType != Convert.ToInt32(DriveType.Fixed))
+                        if (driveType != System.Convert.ToInt32(DriveType.Fixed))
                             continue;
                         diskItem = new HardDiskPartition();
                         // Bytes to GB using 1024^3. For example, 53687091200 bytes gives 50.0.
-                        diskItem.FreeSpace = Convert.ToDouble(obj["FreeSpace"]) / (1024 * 1024 * 1024.0);
-                        diskItem.SumSpace = Convert.ToDouble(obj["Size"]) / (1024 * 1024 * 1024.0);
+                        diskItem.FreeSpace = System.Convert.ToDouble(obj["FreeSpace"]) / (1024 * 1024 * 1024.0);
+                        diskItem.SumSpace = System.Convert.ToDouble(obj["Size"]) / (1024 * 1024 * 1024.0);
                         diskItem.PartitionName = obj["DeviceID"].ToString();
                         result.Add(diskItem);
                     }

@@ -1,5 +1,6 @@
 namespace Zennolio.Module.WebDisk.UtilsWebDiskService {
     using System;
+    using Zennolio.Common.Model;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]

@@ -318,6 +318,16 @@ namespace Zennolio.Module.WebDisk.Views
             
         }
 
+        private void ShowRightKeyMenu(object sender, MouseButtonEventArgs e)
+        {
+            AppPopup.IsOpen = true;
+        }
+
+        private void imagePhoto_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            UserWebDiskInfoPopup.IsOpen = true;
+        }
+
         private void AppPopup_MouseLeave(object sender, MouseEventArgs e)
         {
             AppPopup.IsOpen = false;

@@ -1,5 +1,7 @@
 namespace Zennolio.Module.WebDisk.WebDiskReference {
     using System;
+    using Zennolio.Common.Model;
+    using Zennolio.Module.WebDisk.UtilsWebDiskService;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]

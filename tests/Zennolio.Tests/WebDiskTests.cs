@@ -1,0 +1,103 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+using Zennolio.Common;
+using Zennolio.Common.Model;
+using Zennolio.Module.WebDisk.ViewModel;
+
+namespace Zennolio.Tests
+{
+    public class WebDiskTests
+    {
+        /// <summary>The view model of a signed-in user whose web disk holds the files named ("x/" is a folder).</summary>
+        private static WebDiskViewModel SignedIn(string user, params string[] files)
+        {
+            ActivatorLocator.Use();
+            string root = Path.Combine(Portal.Server.Root, "webdisk", user);
+            if (Directory.Exists(root))
+                Directory.Delete(root, true);
+            foreach (string file in files)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file)));
+                if (!file.EndsWith("/"))
+                    File.WriteAllText(Path.Combine(root, file), file);
+            }
+            WebDiskViewModel vm = new WebDiskViewModel();
+            ActivatorLocator.Events.GetEvent<LoginSuccessEvent>().Publish(new HQ_User { UserName = user });
+            vm.OpenFolder(new HQ_WebDiskFile { ID = "", IsFolder = true });
+            return vm;
+        }
+
+        private static string[] Names(WebDiskViewModel vm)
+        {
+            return vm.ListHQ_WebDiskFile.Select(a => a.Name).ToArray();
+        }
+
+        [Fact]
+        public void AFolderIsListedByPageAndByType()
+        {
+            WebDiskViewModel vm = SignedIn("pages", Enumerable.Range(0, 50).Select(i => "f" + i.ToString("00") + ".txt").Concat(new[] { "p.png", "docs/q.jpg" }).ToArray());
+            Assert.Equal(2, vm.PageCount);
+            Assert.Equal(new[] { "docs", "f00.txt" }, Names(vm).Take(2));
+            vm.PageCommand.Execute("1");
+            Assert.Equal(new[] { "f49.txt", "p.png" }, Names(vm));
+
+            vm.FilterCommand.Execute("image");
+            Assert.Equal(new[] { "p.png", "q.jpg" }, Names(vm));
+            Assert.Equal(1, vm.PageCount);
+        }
+
+        [Fact]
+        public void ASearchFindsNamesInEveryFolder()
+        {
+            WebDiskViewModel vm = SignedIn("search", "Notes.txt", "a/b/notes.doc", "other.txt");
+            vm.ObjectEntity.Name = "note";
+            vm.SearchCommand.Execute(null);
+            Assert.Equal(new[] { "Notes.txt", "notes.doc" }, Names(vm));
+        }
+
+        [Fact]
+        public void AFolderIsCreatedRenamedMarkedMovedAndDeleted()
+        {
+            WebDiskViewModel vm = SignedIn("edit", "docs/");
+            vm.NewFolderCommand.Execute(null);
+            HQ_WebDiskFile temp = vm.ListHQ_WebDiskFile.First();
+            temp.Name = "new";
+            vm.LostFocus(temp);
+            Assert.Equal(new[] { "docs", "new" }, Names(vm));
+
+            vm.ReName("edit/new", "plans");
+            HQ_WebDiskFile plans = vm.ListHQ_WebDiskFile.Single(a => a.Name == "plans");
+            vm.Collection(new[] { plans }.ToList());
+            vm.LoadFiles();
+            Assert.True(vm.ListHQ_WebDiskFile.Single(a => a.Name == "plans").IsCollection);
+
+            vm.ListHQ_WebDiskFile.Single(a => a.Name == "plans").IsSelect = true;
+            vm.LoadFolders();
+            Assert.Equal(new[] { "全部文件", "docs" }, vm.ListFolder.Select(a => a.Name));
+            vm.Move(vm.ListHQ_WebDiskFile.Where(a => a.IsSelect).ToList(), "edit/docs");
+            Assert.Equal(new[] { "docs" }, Names(vm));
+
+            vm.OpenWebDiskFolderCommand.Execute(vm.ListHQ_WebDiskFile.Single());
+            Assert.Equal(new[] { "全部文件", "docs" }, vm.ListFolderPath.Select(a => a.Name));
+            HQ_WebDiskFile moved = vm.ListHQ_WebDiskFile.Single();
+            Assert.Equal("edit/docs", moved.ParentID);
+            Assert.True(moved.IsCollection);
+            vm.RemoveFiles(vm.ListHQ_WebDiskFile.ToList());
+            vm.LoadFiles();
+            Assert.Empty(vm.ListHQ_WebDiskFile);
+        }
+
+        [Fact]
+        public void AFileIsDownloadedWithItsBytes()
+        {
+            WebDiskViewModel vm = SignedIn("bytes", "a/readme.txt");
+            string folder = Path.Combine(Path.GetTempPath(), "webdisk-download");
+            new Zennolio.Module.WebDisk.Utils.Utils().SetFileDownloadPath(folder);
+            vm.OpenFolder(vm.ListHQ_WebDiskFile.Single());
+            var transfer = vm.DownLoad(vm.ListHQ_WebDiskFile.Single());
+            Assert.Equal("a/readme.txt", File.ReadAllText(Path.Combine(folder, "readme.txt")));
+            Assert.Same(transfer, vm.ListFileTransfer.First());
+        }
+    }
+}
