@@ -1,7 +1,8 @@
 // Stand-in for the web disk's SOAP service (WebSerWebDiskSoap, namespace http://pan.zennolio.com/),
 // which cannot be had here: the operations the client calls, over a folder tree per user kept
 // under <root>/webdisk/<user>/. A file's or folder's ID is its path there, "<user>/<folder>/<name>";
-// a folder ID of "" is the user's root. Favourites are kept in memory.
+// a folder ID of "" is the user's root; FileType is the extension with its dot. Favourites are kept
+// in memory.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -19,6 +20,12 @@ namespace PortalServer
         private static readonly XNamespace Ns = "http://pan.zennolio.com/";
         private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private readonly HashSet<string> favourites = new HashSet<string>();
+
+        /// <summary>
+        /// A file's FilePath is its ID behind the storage prefix that the client cuts off before it
+        /// asks GetFDFSByte for the bytes (nothing connects to that address).
+        /// </summary>
+        private const string StoragePrefix = "http://10.5.58.2:8080/group1/";
 
         private void WebDisk(HttpListenerContext context)
         {
@@ -169,9 +176,9 @@ namespace PortalServer
             return new Dictionary<string, object>
             {
                 { "ID", id }, { "Name", entry.Name }, { "IsFolder", file == null }, { "FileSize", file == null ? 0 : (int)file.Length },
-                { "FileType", file == null ? "" : entry.Extension.TrimStart('.') }, { "Creator", id.Split('/')[0] },
+                { "FileType", file == null ? "" : entry.Extension }, { "Creator", id.Split('/')[0] },
                 { "DateTime", entry.LastWriteTime }, { "ParentID", parent.Contains("/") ? parent : "" },
-                { "IsCollection", favourites.Contains(id) }, { "FilePath", file == null ? "" : id }
+                { "IsCollection", favourites.Contains(id) }, { "FilePath", file == null ? "" : StoragePrefix + id }
             };
         }
 

@@ -1,9 +1,14 @@
+extern alias WebDisk;
+using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Xunit;
 using Zennolio.Common;
 using Zennolio.Common.Model;
-using Zennolio.Module.WebDisk.ViewModel;
+using WebDisk::VELRINIX.OnlinePreview;
+using WebDisk::VELRINIX.OnlinePreview.Service.rar;
+using WebDisk::Zennolio.Module.WebDisk.ViewModel;
 
 namespace Zennolio.Tests
 {
@@ -93,11 +98,65 @@ namespace Zennolio.Tests
         {
             WebDiskViewModel vm = SignedIn("bytes", "a/readme.txt");
             string folder = Path.Combine(Path.GetTempPath(), "webdisk-download");
-            new Zennolio.Module.WebDisk.Utils.Utils().SetFileDownloadPath(folder);
+            new WebDisk::Zennolio.Module.WebDisk.Utils.Utils().SetFileDownloadPath(folder);
             vm.OpenFolder(vm.ListHQ_WebDiskFile.Single());
-            var transfer = vm.DownLoad(vm.ListHQ_WebDiskFile.Single());
+            WebDisk::Zennolio.Module.WebDisk.Custom.FileTransfer transfer = vm.DownLoad(vm.ListHQ_WebDiskFile.Single());
             Assert.Equal("a/readme.txt", File.ReadAllText(Path.Combine(folder, "readme.txt")));
             Assert.Same(transfer, vm.ListFileTransfer.First());
+        }
+    
+        /// <summary>The tree as "name(children)" text, folders with their children.</summary>
+        private static string Tree(List<FileModel> list)
+        {
+            return string.Join(",", list.Select(a => a.Name + (a.IsDirectory ? "(" + Tree(a.Children ?? new List<FileModel>()) + ")" : "")));
+        }
+
+        [Fact]
+        public void AZipIsListedAsATreeAndOneEntryIsExtractedWithProgress()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "webdisk-zip");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            string archive = Path.Combine(folder, "sample.zip");
+            using (ZipArchive zip = ZipFile.Open(archive, ZipArchiveMode.Create))
+            {
+                foreach (string name in new[] { "docs/", "docs/img/", "docs/img/a.txt", "docs/readme.txt", "top.txt" })
+                {
+                    using (StreamWriter writer = new StreamWriter(zip.CreateEntry(name).Open()))
+                        writer.Write(name.EndsWith("/") ? "" : new string('x', 5000));
+                }
+            }
+            var zipClass = new WebDisk::VELRINIX.OnlinePreview.Service.zip.zipClass();
+            Assert.Equal("docs(img(a.txt),readme.txt),top.txt", Tree(zipClass.List(archive)));
+
+            List<double> progress = new List<double>();
+            string into = Path.Combine(folder, "out") + "\\";
+            zipClass.Extract(archive, into, "docs\\readme.txt", (name, percent) => progress.Add(percent));
+            Assert.Equal(5000, File.ReadAllText(into + "docs/readme.txt").Length);
+            Assert.Equal(100, progress.Last());
+            Assert.Equal(progress.Distinct().Count(), progress.Count);
+        }
+
+        [Fact]
+        public void ARarIsListedAsATreeAndOneEntryIsExtractedWithProgress()
+        {
+            string archive = Path.Combine(System.AppContext.BaseDirectory, "data", "sample.rar");
+            RarDecompress rar = new RarDecompress();
+            List<FileModel> list = rar.List(archive);
+            Assert.Equal("docs(readme.txt,img(a.txt)),top.txt", Tree(list));
+            FileModel nested = list[0].Children[1].Children[0];
+            Assert.Equal("docs/img/", nested.Path);
+            Assert.NotEqual(list[0].Children[0].ID, nested.ID);
+
+            string folder = Path.Combine(Path.GetTempPath(), "webdisk-rar");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            List<double> progress = new List<double>();
+            rar.Extract(archive, Path.Combine(folder, "x"), "docs\\readme.txt", (name, percent) => progress.Add(percent));
+            Assert.Equal("hello rar", File.ReadAllText(Path.Combine(folder, "docs", "readme.txt")));
+            Assert.False(File.Exists(Path.Combine(folder, "top.txt")));
+            Assert.Equal(100, progress.Last());
         }
     }
 }

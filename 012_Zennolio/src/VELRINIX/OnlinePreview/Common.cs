@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using VELRINIX.Util.General.Security;
 using System.Configuration;
 using System.IO;
 using System.Net;

@@ -8,6 +8,7 @@ namespace Microsoft.Office.Interop.Word {
     /// </summary>
     [Guid("0002096B-0000-0000-C000-000000000046")]
     [DefaultMember("Name")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [ComImport]
     [TypeIdentifier]
     public interface _Document {

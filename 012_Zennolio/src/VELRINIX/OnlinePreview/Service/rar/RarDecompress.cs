@@ -4,7 +4,6 @@ using System.Linq;
 using Schematrix;
 using System.IO;
 using VELRINIX.Util.General.Security;
-using VELRINIX.Util.Unit;
 
 namespace VELRINIX.OnlinePreview.Service.rar
 {

@@ -4,6 +4,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Linq;
+using VELRINIX.Util.General.Security;
 
 namespace VELRINIX.OnlinePreview.Service.zip
 {

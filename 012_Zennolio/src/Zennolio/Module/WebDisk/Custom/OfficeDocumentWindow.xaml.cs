@@ -33,7 +33,7 @@ namespace Zennolio.Module.WebDisk.Custom
             IntPtr wpfWindow = new System.Windows.Interop.WindowInteropHelper(this).Handle;
             // The region has a fixed size, so it is rebuilt with 5 px corners on every resize, or
             // the window would be clipped to its old size.
-            NativeMethods.SetWindowRgn(wpfWindow, NativeMethods.CreateRoundRectRgn(0, 0, Convert.ToInt32(ActualWidth), Convert.ToInt32(ActualHeight), 5, 5), true);
+            NativeMethods.SetWindowRgn(wpfWindow, NativeMethods.CreateRoundRectRgn(0, 0, System.Convert.ToInt32(ActualWidth), System.Convert.ToInt32(ActualHeight), 5, 5), true);
         }
 
         void OfficeDocumentWindow_Loaded(object sender, RoutedEventArgs e)
@@ -49,7 +49,7 @@ namespace Zennolio.Module.WebDisk.Custom
 
             NativeMethods.SetLayeredWindowAttributes(wpfWindow, 0x30201, 0, 2);
 
-            NativeMethods.SetWindowRgn(wpfWindow, NativeMethods.CreateRoundRectRgn(0, 0, Convert.ToInt32(ActualWidth), Convert.ToInt32(ActualHeight), 5, 5), true);
+            NativeMethods.SetWindowRgn(wpfWindow, NativeMethods.CreateRoundRectRgn(0, 0, System.Convert.ToInt32(ActualWidth), System.Convert.ToInt32(ActualHeight), 5, 5), true);
         }
         public void LoadFile(string fileName)
         {

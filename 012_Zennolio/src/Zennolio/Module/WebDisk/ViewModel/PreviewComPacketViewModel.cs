@@ -1,11 +1,9 @@
 using VELRINIX.OnlinePreview;
 using Microsoft.Practices.Prism.Commands;
 using Zennolio.Common.BaseClasses;
-using Zennolio.Common.CommonWCFServer;
 using Zennolio.Common.Model;
 using Zennolio.Module.WebDisk.Custom;
 using Zennolio.Module.WebDisk.Utils;
-using Zennolio.Module.WebDisk.ViewModel.WebDiskService;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

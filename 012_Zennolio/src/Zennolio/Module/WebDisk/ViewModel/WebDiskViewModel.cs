@@ -155,7 +155,7 @@ namespace Zennolio.Module.WebDisk.ViewModel
             }
         }
 
-        /// <summary>打开 -- a folder is listed, a file is downloaded</summary>
+        /// <summary>打开 -- a folder is listed, a file is downloaded and previewed</summary>
         public ICommand OpenWebDiskFolderCommand
         {
             get { return new DelegateCommand<HQ_WebDiskFile>(file => Call(() => OpenFolder(file))); }
@@ -280,7 +280,7 @@ namespace Zennolio.Module.WebDisk.ViewModel
         {
             if (!file.IsFolder)
             {
-                DownLoad(file);
+                Preview(file, DownLoad(file).LocalPath);
                 return;
             }
             FolderID = file.ID;
@@ -398,11 +398,23 @@ namespace Zennolio.Module.WebDisk.ViewModel
             if (string.IsNullOrEmpty(GetUriByKey("FileDownloadPath")))
                 new Utils.Utils().SetFileDownloadPath();
             FileTransfer transfer = new FileTransfer { FileName = file.Name, LocalPath = Path.Combine(GetUriByKey("FileDownloadPath"), file.Name) };
-            using (WebSerWebDiskSoapClient client = OpenClient())
-                File.WriteAllBytes(transfer.LocalPath, client.GetFDFSByte(file.FilePath));
+            File.WriteAllBytes(transfer.LocalPath, new Utils.Utils().GetImageStream(file.FilePath));
             transfer.State = "已完成";
             ListFileTransfer.Insert(0, transfer);
             return transfer;
+        }
+
+        /// <summary>预览 -- a zip or rar as its tree, any other file in the document window</summary>
+        private static void Preview(HQ_WebDiskFile file, string localPath)
+        {
+            if (file.FileType == ".zip" || file.FileType == ".rar")
+            {
+                new PreviewComPacketWindow(file).Show();
+                return;
+            }
+            OfficeDocumentWindow window = new OfficeDocumentWindow();
+            window.Show();
+            window.LoadFile(localPath);
         }
 
         private static WebSerWebDiskSoapClient OpenClient()
