@@ -24,6 +24,7 @@ using agsXMPP.protocol.x.data;
 using agsXMPP.protocol.x.muc;
 using agsXMPP.protocol.x.muc.iq.owner;
 using agsXMPP.Xml.Dom;
+using agsXMPPMethods;
 
 public class agsXMPPmethods
 {
@@ -587,12 +588,15 @@ public class agsXMPPmethods
 			}
 			else if ((item.Subscription == SubscriptionType.to))
 			{
+				// Approved once: the server answers each approval with another push of this item.
+				bool approved = RosterDic.ContainsKey(item.Jid.Bare) && RosterDic[item.Jid.Bare].Subscription == SubscriptionType.both;
 				if (RosterDic.ContainsKey(item.Jid.Bare))
 				{
 					RosterDic[item.Jid.Bare].Ask = AskType.NONE;
 					RosterDic[item.Jid.Bare].Subscription = SubscriptionType.both;
 				}
-				_xmppCon.PresenceManager.ApproveSubscriptionRequest(item.Jid);
+				if (!approved)
+					_xmppCon.PresenceManager.ApproveSubscriptionRequest(item.Jid);
 			}
 			string group = string.Empty;
 			if (item.GetGroups().Count > 0)
@@ -2593,6 +2597,9 @@ public class agsXMPPmethods
 		{
 			OwnerIq cprIq = new OwnerIq(IqType.set, new Jid(obj.JidName));
 			agsXMPP.protocol.x.data.Data xData = new agsXMPP.protocol.x.data.Data(XDataFormType.submit);
+			Field formType = new Field(FieldType.Hidden) { Var = "FORM_TYPE" };
+			formType.AddValue("http://jabber.org/protocol/muc#roomconfig");
+			xData.AddField(formType);
 			Field field = new Field
 			{
 				Var = "muc#roomconfig_roomname", 
