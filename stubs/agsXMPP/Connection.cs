@@ -56,7 +56,6 @@ namespace agsXMPP
         /// <summary>The show of the presence sent after login.</summary>
         public ShowType Show { get; set; }
         public Jid MyJID { get; private set; }
-        public XmppConnectionState XmppConnectionState { get; private set; }
 
         public IqGrabber IqGrabber { get; private set; }
         public MessageGrabber MessageGrabber { get; private set; }
@@ -127,7 +126,6 @@ namespace agsXMPP
 
         private void SetState(XmppConnectionState state)
         {
-            XmppConnectionState = state;
             if (OnXmppConnectionStateChanged != null)
                 OnXmppConnectionStateChanged(this, state);
         }

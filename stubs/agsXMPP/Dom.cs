@@ -35,11 +35,6 @@ namespace agsXMPP.Xml.Dom
         {
         }
 
-        public Element(string tagName)
-        {
-            TagName = tagName;
-        }
-
         public Element(string tagName, string ns)
         {
             TagName = tagName;
@@ -102,11 +97,6 @@ namespace agsXMPP.Xml.Dom
             SetAttribute(name, value.ToString());
         }
 
-        public bool HasAttribute(string name)
-        {
-            return attributes.ContainsKey(name);
-        }
-
         public Element AddChild(Element child)
         {
             if (child.Namespace == null)
@@ -152,11 +142,6 @@ namespace agsXMPP.Xml.Dom
         public Element SelectSingleElement(string tagName)
         {
             return ChildElements.FirstOrDefault(c => c.TagName == tagName);
-        }
-
-        public Element SelectSingleElement(string tagName, string ns)
-        {
-            return ChildElements.FirstOrDefault(c => c.TagName == tagName && c.Namespace == ns);
         }
 
         /// <summary>The first element of this type among the children and their descendants, or null.</summary>
