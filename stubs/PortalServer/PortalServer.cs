@@ -6,10 +6,10 @@
 //   /AppApi                         the app web API (AppApi.cs).
 //   /WebDisk                        the web disk's SOAP service (WebDisk.cs).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 
@@ -18,7 +18,6 @@ namespace PortalServer
     public partial class Server
     {
         private readonly HttpListener listener = new HttpListener();
-        private readonly Dictionary<string, int> userIds = new Dictionary<string, int>();
 
         /// <param name="prefix">for example http://127.0.0.1:8085/</param>
         /// <param name="root">the folder that holds update/, experiment/ and webdisk/</param>
@@ -86,12 +85,8 @@ namespace PortalServer
                 Send(context.Response, "{\"isLogin\":false}", "application/json");
                 return;
             }
-            int id;
-            lock (userIds)
-            {
-                if (!userIds.TryGetValue(userName, out id))
-                    userIds[userName] = id = userIds.Count + 1;
-            }
+            // The id comes from the name alone, so a user keeps it across restarts of the stand-in.
+            int id = (int)(BitConverter.ToUInt32(MD5.HashData(Encoding.UTF8.GetBytes(userName)), 0) % int.MaxValue) + 1;
             context.Response.Cookies.Add(new Cookie("SessionId", Guid.NewGuid().ToString("N"), "/"));
             context.Response.Cookies.Add(new Cookie("UserInfo", string.Format(
                 "loginUserName={0}&loginPassWord={1}&userID={2}&realName={0}&email={0}@example.org&face=&sex=0&userType=1&schoolID=0&loginFrom=client",

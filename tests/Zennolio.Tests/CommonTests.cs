@@ -136,16 +136,21 @@ namespace Zennolio.Tests
             Zennolio.Common.LoadModule.LoadModule.moduleManager = new ModuleManager(catalog);
 
             bool? result = null;
+            int reports = 0;
             using (ManualResetEvent done = new ManualResetEvent(false))
             {
-                Zennolio.Common.LoadModule.LoadModule.LoginSuccessLoadModules(res => { result ??= res; done.Set(); });
+                Zennolio.Common.LoadModule.LoadModule.LoginSuccessLoadModules(res => { result ??= res; Interlocked.Increment(ref reports); done.Set(); });
                 Assert.True(done.WaitOne(5000));
+                // A later completion (as Login's, still loading at start under an auto-login) is not reported again.
+                Zennolio.Common.LoadModule.LoadModule.moduleManager.LoadModule("Zennolio.Module.App");
+                Thread.Sleep(2000);
             }
+            Assert.Equal(1, reports);
             return result.Value;
         }
 
         [Fact]
-        public void LoginLoadsEveryModuleAndReportsAFailure()
+        public void LoginLoadsEveryModuleAndReportsOnceOrAFailure()
         {
             Assert.True(LoadAfterLogin(typeof(GoodModule)));
             Assert.False(LoadAfterLogin(typeof(BadModule)));

@@ -17,8 +17,8 @@ namespace Zennolio.Common.LoadModule
             // Pending list: each module name ends with ";" so a completed load can be removed by
             // exact text; the list order need not match the load calls below.
             LoadModules = "Zennolio.Module.App;Zennolio.Module.Theme;Zennolio.Module.Logo;Zennolio.Module.Setting;Zennolio.Module.Oauth;Zennolio.Module.PersonalCenter;Zennolio.Module.Whiteboard;Zennolio.Module.CaptureScreen;Zennolio.Module.Experiment;Zennolio.Module.NewbieGuide;Zennolio.Module.WebDisk;Zennolio.Module.ToolBox;";
-            // Subscribed before any load starts so no completion is missed; each call adds another
-            // subscription.
+            // Subscribed before any load starts so no completion is missed; the handler leaves
+            // once it has reported, so each login is reported once.
             moduleManager.LoadModuleCompleted += LoginSuccess_LoadModuleCompleted;
             moduleManager.LoadModule("Zennolio.Module.App");
             moduleManager.LoadModule("Zennolio.Module.Theme");
@@ -50,6 +50,8 @@ namespace Zennolio.Common.LoadModule
                 // reach empty and true is never reported after a failure.
                 LoadModules = "false";
             }
+            if (string.IsNullOrEmpty(LoadModules) || LoadModules == "false")
+                moduleManager.LoadModuleCompleted -= LoginSuccess_LoadModuleCompleted;
             if (string.IsNullOrEmpty(LoadModules))
             {
                 // The callback runs on a background thread after the pause, not on the thread that

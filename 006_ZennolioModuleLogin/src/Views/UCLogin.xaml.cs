@@ -58,7 +58,7 @@ namespace Zennolio.Module.Login.Views
                 // CurrentPassword follows the same rule: empty when not remembered, otherwise the
                 // stored password.
                 vm.CurrentPassword = person.IsRemmber == "0" ? "" : person.PassWord;
-                vm.ObjectEntity.IsAutoLogin = person.IsAutoLogin;
+                vm.IsAutoLogin = person.IsAutoLogin == "1";
                 vm.ObjectEntity.RealName = person.RealName;
                 vm.ObjectEntity.IsRemmber = person.IsRemmber;
                 if (person.IsRemmber == "0")
@@ -96,7 +96,7 @@ namespace Zennolio.Module.Login.Views
 
                 vm.ObjectEntity.PassWord = person.PassWord;
                 vm.CurrentPassword = person.IsRemmber == "0" ? "" : person.PassWord;
-                vm.ObjectEntity.IsAutoLogin = person.IsAutoLogin;
+                vm.IsAutoLogin = person.IsAutoLogin == "1";
                 vm.ObjectEntity.RealName = person.RealName;
                 vm.ObjectEntity.IsRemmber = person.IsRemmber;
                 if (person.IsRemmber == "0")
