@@ -1,6 +1,7 @@
 // The app web API of the stand-in (WebAPI_App_Path): action=Find lists the apps of www/apps.json
-// with the user's install state (IsState), action=Add and action=Delete install and uninstall an
-// app for that user. Install states are kept in memory.
+// with the user's install state (IsState) and picture address (Picurl, served from
+// www/AppFiles/<ID>.png), action=Add and action=Delete install and uninstall an app for that user.
+// Install states are kept in memory.
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -25,7 +26,11 @@ namespace PortalServer
                     case "Find":
                         JsonArray apps = JsonNode.Parse(File.ReadAllText(Path.Combine(Root, "apps.json"))).AsArray();
                         foreach (JsonNode app in apps)
+                        {
                             app["IsState"] = installed.Contains(userId + "/" + app["ID"]) ? "1" : "0";
+                            // The app's picture on this server's own address, in the last field the client reads.
+                            app["Picurl"] = "|||||http://" + context.Request.Url.Authority + "/AppFiles/" + app["ID"] + ".png";
+                        }
                         result = new JsonObject { ["isLogin"] = "true", ["msg"] = apps }.ToJsonString();
                         break;
                     case "Add":

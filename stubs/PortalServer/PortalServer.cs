@@ -4,6 +4,7 @@
 //   /update/...                     the files under www/update (the UpdatePath of App.config).
 //   /experiment/<name>.zip          the folder www/experiment/<name>, zipped when asked for.
 //   /AppApi                         the app web API (AppApi.cs).
+//   /AppFiles/<ID>.png              the apps' pictures, the files under www/AppFiles.
 //   /WebDisk                        the web disk's SOAP service (WebDisk.cs).
 using System;
 using System.IO;
@@ -59,6 +60,8 @@ namespace PortalServer
                     Login(context);
                 else if (path == "/AppApi")
                     AppApi(context);
+                else if (path.StartsWith("/AppFiles/"))
+                    SendFile(response, Path.Combine(Root, "AppFiles", Uri.UnescapeDataString(path.Substring(10)).TrimStart('/')));
                 else if (path.StartsWith("/update/"))
                     SendFile(response, Path.Combine(Root, "update", Uri.UnescapeDataString(path.Substring(8)).TrimStart('/')));
                 else if (path.StartsWith("/experiment/") && path.EndsWith(".zip"))

@@ -37,14 +37,15 @@ namespace Zennolio.Tests
         }
 
         [Fact]
-        public void AppsAreKeptPerUser()
+        public void AppsAreKeptPerUserAndDeletedByTheirInsertedObject()
         {
             using (new TempDatabase())
             {
                 BLL_HQ_App bll = new BLL_HQ_App();
                 bll.Initialization();
                 bll.InsertApp(new App { AppID = "7", Name = "Maths", Picurl = "p", Remark = "", Score = 4, UserName = "ann", Image = new byte[] { 1 }, AppPath = "", GroupID = 1 });
-                bll.InsertApp(new App { AppID = "8", Name = "Music", Picurl = "p", Remark = "", Score = 3, UserName = "bob", Image = new byte[] { 2 }, AppPath = "", GroupID = 1 });
+                App music = new App { AppID = "8", Name = "Music", Picurl = "p", Remark = "", Score = 3, UserName = "bob", Image = new byte[] { 2 }, AppPath = "", GroupID = 1 };
+                bll.InsertApp(music);
 
                 App app = bll.GetListApp("ann").Single();
                 Assert.Equal("Maths", app.Name);
@@ -52,6 +53,9 @@ namespace Zennolio.Tests
                 Assert.Equal(1, bll.DeleteAllApp("ann"));
                 Assert.Empty(bll.GetListApp("ann"));
                 Assert.Single(bll.GetListApp("bob"));
+                // An app installed in this session is uninstalled through the object it was inserted as.
+                Assert.Equal(1, bll.DeleteApp(music));
+                Assert.Empty(bll.GetListApp("bob"));
             }
         }
 

@@ -160,7 +160,12 @@ namespace Zennolio.Common.BLL
                                 SqLiteDbHelper.MakeSQLiteParameter("@AppID", DbType.String,app.AppID)
                                                  };
             if (SqLiteDbHelper.ExecuteSql(insertSql.ToString(), parameters) > 0)
-            { return; }
+            {
+                // The app carries its new row's ID, so a later DeleteApp or UpdateApp finds the row.
+                app.ID = Convert.ToInt32(SqLiteDbHelper.GetSingle(string.Format("select max(ID) from {0} where UserName=@UserName and AppID=@AppID", TableName),
+                    new[] { SqLiteDbHelper.MakeSQLiteParameter("@UserName", DbType.String, app.UserName), SqLiteDbHelper.MakeSQLiteParameter("@AppID", DbType.String, app.AppID) }));
+                return;
+            }
             else
             {
                 return;
@@ -174,8 +179,8 @@ namespace Zennolio.Common.BLL
         /// <param name="app"></param>
         public void UpdateApp(App app)
         {
-            // Update is delete then insert. Nothing is written when no row has app.ID, and the new
-            // row gets a new ID, so app.ID no longer names it afterwards.
+            // Update is delete then insert. Nothing is written when no row has app.ID; the new row
+            // gets a new ID, which InsertApp puts in app.ID.
             if (DeleteApp(app) > 0)
             {
                 InsertApp(app);
