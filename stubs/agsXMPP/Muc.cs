@@ -1,4 +1,5 @@
 // Working replacement of agsXMPP (see Dom.cs): multi-user chat (XEP-0045).
+using System.Collections.Generic;
 using System.Linq;
 using agsXMPP.protocol.client;
 using agsXMPP.Xml.Dom;
@@ -62,6 +63,9 @@ namespace agsXMPP.protocol.x.muc
 
         private readonly XmppClientConnection connection;
 
+        /// <summary>The rooms this connection is in, with the nickname it entered under.</summary>
+        private readonly Dictionary<string, string> entered = new Dictionary<string, string>();
+
         public MucManager(XmppClientConnection connection)
         {
             this.connection = connection;
@@ -74,9 +78,22 @@ namespace agsXMPP.protocol.x.muc
             connection.IqGrabber.SendIq(new iq.owner.OwnerIq(IqType.get, room), callback, null);
         }
 
+        /// <summary>
+        /// Enters the room under the nickname. A room this connection is already in (as the one
+        /// CreateReservedRoom made, which 001 joins again under its own name) keeps the nickname it
+        /// was entered under: a nick change of its only occupant would end a new room.
+        /// </summary>
         /// <param name="last">unused: the room's usual history is sent</param>
         public void JoinRoom(Jid room, string nickname, bool last)
         {
+            lock (entered)
+            {
+                string enteredAs;
+                if (entered.TryGetValue(room.Bare, out enteredAs))
+                    nickname = enteredAs;
+                else
+                    entered[room.Bare] = nickname;
+            }
             Presence presence = new Presence { To = new Jid(room.Bare + "/" + nickname) };
             presence.AddChild(new Element("x", NS_MUC));
             connection.Send(presence);
@@ -84,6 +101,12 @@ namespace agsXMPP.protocol.x.muc
 
         public void LeaveRoom(Jid room, string nickname)
         {
+            lock (entered)
+            {
+                string enteredAs;
+                if (entered.Remove(room.Bare, out enteredAs))
+                    nickname = enteredAs;
+            }
             connection.Send(new Presence { To = new Jid(room.Bare + "/" + nickname), Type = PresenceType.unavailable });
         }
 

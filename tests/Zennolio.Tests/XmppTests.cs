@@ -158,6 +158,35 @@ namespace Zennolio.Tests
         }
 
         [Fact]
+        public void ARoomCreatedAfterSavingAFullNameIsConfiguredAndJoined()
+        {
+            Client a = SignIn("ann"), b = SignIn("bob");
+            Befriend(b, a);
+            a.Xmpp.ChangeMyInformation(new RosterUser { FullName = "Ann Lee", Teach = new Teach(), School = new School() });
+            Assert.True(a.Wait<XMPPmethodsCallBackArgs>("_SaveVcardCallBack").Result);
+            a.Xmpp.CreateConference(new ConferenceObj { Name = "room" + Guid.NewGuid().ToString("N").Substring(0, 8), Description = "physics" });
+            string room = a.Wait<XMPPmethodsStringCallBackArgs>("_ConferenceCreateCallBack", e => e.Result).ReturnString;
+            Assert.True(a.Wait<XMPPmethodsCallBackArgs>("_ConferenceSetCallBack").Result);
+
+            a.Xmpp.InviteUsers(new List<string> { b.Jid }, "come in", room);
+            ApplicationObj invitation = b.Wait<XMPPmethodsApplicationsCallBackArgs>("_ApplicationReceiveCallBack", e => e.ResultData.Type == ApplicationType.Conference).ResultData;
+            invitation.Deal = true;
+            b.Xmpp.ReplyApplication(invitation);
+            a.Wait<XMPPmethodsRostersCallBackArgs>("_ConferenceUsersCallBack", e => e.ResultData[0].UserName == b.Jid && !e.ResultData[0].IsRemove);
+        }
+
+        [Fact]
+        public void AfterAnAcceptedRequestTheAccepterSeesTheRequesterAndTakesItsWhiteboardRequest()
+        {
+            Client a = SignIn("ann"), b = SignIn("bob");
+            Befriend(a, b);
+            b.Wait<XMPPmethodsRostersCallBackArgs>("_OneRosterChangeCallBack", e => e.ResultData[0].UserName == a.Jid && e.ResultData[0].UserType == UserStatusType.Online);
+            Assert.False(b.Xmpp.EqualsUserStatus(a.Jid, UserStatusType.Offline));
+            a.Xmpp.AskApplyForWhiteBoard(b.Jid, "board1");
+            Assert.Equal("board1", b.Wait<XMPPmethodsApplicationsCallBackArgs>("_WhiteBoardAskCallBack").ResultData.WhiteBoardID);
+        }
+
+        [Fact]
         public void AWhiteboardInvitationIsAccepted()
         {
             Client a = SignIn("ann"), b = SignIn("bob");

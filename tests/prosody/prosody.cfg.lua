@@ -2,6 +2,9 @@
 -- plain sign-in without TLS on 127.0.0.1:5222, rooms on conference.localhost, and the SOCKS5
 -- bytestream proxy as the component "127.0.0.1" on port 7777 (the proxy's JID is also its address).
 -- Rooms show members' real JIDs, so that an invitation comes from the inviter's own JID.
+-- mod_approval_subscribes, beside this file, makes an approval sent without a request subscribe the
+-- contact, as the original server did. Prosody changes into data_path after reading this, so the
+-- folder of this file is made absolute here.
 -- Start: mkdir -p /tmp/zennolio-prosody && prosody -F --config tests/prosody/prosody.cfg.lua
 run_as_root = true
 pidfile = "/tmp/zennolio-prosody/prosody.pid"
@@ -15,7 +18,9 @@ http_ports = { }
 https_ports = { }
 proxy65_ports = { 7777 }
 proxy65_interfaces = { "127.0.0.1" }
-modules_enabled = { "roster", "saslauth", "disco", "register", "vcard", "offline", "ping", "posix" }
+local here = debug.getinfo(1, "S").source:match("^@(.*)/")
+plugin_paths = { here:sub(1, 1) == "/" and here or ENV_PWD .. "/" .. here }
+modules_enabled = { "roster", "saslauth", "disco", "register", "vcard", "offline", "ping", "posix", "approval_subscribes" }
 modules_disabled = { "s2s", "tls" }
 authentication = "internal_plain"
 allow_registration = true

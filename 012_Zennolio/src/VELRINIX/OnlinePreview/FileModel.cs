@@ -13,7 +13,8 @@ namespace VELRINIX.OnlinePreview
         public string Type { get; set; }
         public bool IsDirectory { get; set; }
         public long Size { get; set; }
-        public List<FileModel> Children { get; set; }
+        /// <summary>Empty for a file, so callers can walk Children of any entry.</summary>
+        public List<FileModel> Children { get; set; } = new List<FileModel>();
     }
 
     /// <summary>

@@ -147,7 +147,7 @@ namespace Zennolio.Module.WebDisk.ViewModel
                           if (node.Children == null || node.Children.Count == 0)
                           {
                               var model = this.lstFileModel.Where(a => a.ID == node.ID).FirstOrDefault();
-                              if (model != null && model.Children != null && model.Children.Count > 0)
+                              if (model != null && model.Children.Count > 0)
                               {
                                   foreach (var item in model.Children)
                                   {

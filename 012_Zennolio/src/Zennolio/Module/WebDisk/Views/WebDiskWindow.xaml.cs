@@ -320,6 +320,12 @@ namespace Zennolio.Module.WebDisk.Views
 
         private void ShowRightKeyMenu(object sender, MouseButtonEventArgs e)
         {
+            // A press on a file's name only focuses it, so the row under the mouse is selected
+            // here first: the menu acts on the selection.
+            ListBox list = (ListBox)sender;
+            ListBoxItem row = list.ContainerFromElement((DependencyObject)e.OriginalSource) as ListBoxItem;
+            if (row != null && !row.IsSelected)
+                list.SelectedItem = row.DataContext;
             AppPopup.IsOpen = true;
         }
 
