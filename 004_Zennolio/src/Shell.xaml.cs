@@ -31,10 +31,10 @@ namespace Zennolio
             Activated += (s, e) => Topmost = Setting("IsShowTop");
         }
 
+        /// <summary>An appSettings switch: ModuleBase.ValidationRole reads any key as a Boolean, false when unset.</summary>
         private static bool Setting(string key)
         {
-            bool value;
-            return bool.TryParse(new ModuleBase().GetUriByKey(key), out value) && value;
+            return new ModuleBase().ValidationRole(key);
         }
 
         private void LoginSuccess(HQ_User user)

@@ -50,10 +50,9 @@ namespace Zennolio.Common.LoadModule
                 // reach empty and true is never reported after a failure.
                 LoadModules = "false";
             }
-            if (string.IsNullOrEmpty(LoadModules) || LoadModules == "false")
-                moduleManager.LoadModuleCompleted -= LoginSuccess_LoadModuleCompleted;
             if (string.IsNullOrEmpty(LoadModules))
             {
+                moduleManager.LoadModuleCompleted -= LoginSuccess_LoadModuleCompleted;
                 // The callback runs on a background thread after the pause, not on the thread that
                 // raised the event.
                 Thread thRun = new Thread(() =>
@@ -66,6 +65,7 @@ namespace Zennolio.Common.LoadModule
             }
             else if(LoadModules=="false")
             {
+                moduleManager.LoadModuleCompleted -= LoginSuccess_LoadModuleCompleted;
                 Thread thRun = new Thread(() =>
                 {
                     Thread.Sleep(500);
