@@ -69,14 +69,18 @@ namespace CefSharp
     {
     }
 
-    /// <summary>Keeps the cookies set for each address; there is no engine to initialise.</summary>
+    /// <summary>Keeps the cookies set for each address; there is no engine, but like one it starts once per process.</summary>
     public static class Cef
     {
         public static readonly Dictionary<string, Dictionary<string, string>> Cookies = new Dictionary<string, Dictionary<string, string>>();
 
+        public static bool IsInitialized { get; private set; }
+
         public static bool Initialize(CefSettings settings, bool shutdownOnProcessExit, bool performDependencyCheck)
         {
-            return true;
+            if (IsInitialized)
+                throw new InvalidOperationException("CEF can only be initialized once per process.");
+            return IsInitialized = true;
         }
 
         public static bool SetCookie(string url, string domain, string name, string value, DateTime expires)

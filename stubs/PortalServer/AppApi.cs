@@ -1,4 +1,4 @@
-// The app web API of the stand-in (WebAPI_App_Path): action=Find lists the apps of www/apps.json
+// The app web API of the stand-in (WebAPI_App_Path), its fields in a POST's form body: action=Find lists the apps of www/apps.json
 // with the user's install state (IsState) and picture address (Picurl, served from
 // www/AppFiles/<ID>.png), action=Add and action=Delete install and uninstall an app for that user.
 // Install states are kept in memory.
@@ -16,7 +16,7 @@ namespace PortalServer
 
         private void AppApi(HttpListenerContext context)
         {
-            var query = context.Request.QueryString;
+            var query = Form(context);
             string userId = query["UserID"];
             string result;
             lock (installed)

@@ -1,5 +1,5 @@
 // Stand-in for the portal's servers, which cannot be had here: a small HTTP server on 127.0.0.1.
-//   /Login?UserName=..&PassWord=..  signs in any non-empty user name and password: two cookies
+//   /Login (form UserName, PassWord) signs in any non-empty user name and password: two cookies
 //                                   and the user's JSON (a sign-in service is not rebuilt).
 //   /update/...                     the files under www/update (the UpdatePath of App.config).
 //   /experiment/<name>.zip          the folder www/experiment/<name>, zipped when asked for.
@@ -9,10 +9,12 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Collections.Specialized;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Web;
 
 namespace PortalServer
 {
@@ -81,8 +83,9 @@ namespace PortalServer
 
         private void Login(HttpListenerContext context)
         {
-            string userName = context.Request.QueryString["UserName"];
-            string passWord = context.Request.QueryString["PassWord"];
+            NameValueCollection form = Form(context);
+            string userName = form["UserName"];
+            string passWord = form["PassWord"];
             if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(passWord))
             {
                 Send(context.Response, "{\"isLogin\":false}", "application/json");
@@ -97,6 +100,13 @@ namespace PortalServer
             Send(context.Response, string.Format(
                 "{{\"isLogin\":true,\"ID\":{0},\"UserName\":\"{1}\",\"RealName\":\"{1}\",\"Email\":\"{1}@example.org\",\"Face\":\"\"}}",
                 id, userName.Replace("\\", "\\\\").Replace("\"", "\\\"")), "application/json");
+        }
+
+        // The form body of a POST: the clients send user names and passwords there, not in the address.
+        private static NameValueCollection Form(HttpListenerContext context)
+        {
+            using (StreamReader reader = new StreamReader(context.Request.InputStream))
+                return HttpUtility.ParseQueryString(reader.ReadToEnd());
         }
 
         private static void SendFile(HttpListenerResponse response, string path)

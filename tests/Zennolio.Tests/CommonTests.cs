@@ -8,6 +8,7 @@ using Zennolio.Common.BaseClasses;
 using Zennolio.Common.BLL;
 using Zennolio.Common.Json;
 using Zennolio.Common.Model;
+using Zennolio.Common.SQLite;
 
 namespace Zennolio.Tests
 {
@@ -30,6 +31,7 @@ namespace Zennolio.Tests
                 Assert.Equal("ann", last.UserName);
                 Assert.Equal("p2", last.PassWord);
                 Assert.Equal("1", last.IsAutoLogin);
+                Assert.Equal(0, TempDatabase.OpenHandles());
 
                 Assert.Equal(1, BLL_HQ_User.DeleteUser(last));
                 Assert.Equal("bob", BLL_HQ_User.GetLoginRecord().Single().UserName);
@@ -43,16 +45,20 @@ namespace Zennolio.Tests
             {
                 BLL_HQ_App bll = new BLL_HQ_App();
                 bll.Initialization();
-                bll.InsertApp(new App { AppID = "7", Name = "Maths", Picurl = "p", Remark = "", Score = 4, UserName = "ann", Image = new byte[] { 1 }, AppPath = "", GroupID = 1 });
-                App music = new App { AppID = "8", Name = "Music", Picurl = "p", Remark = "", Score = 3, UserName = "bob", Image = new byte[] { 2 }, AppPath = "", GroupID = 1 };
+                bll.InsertApp(new App { AppID = "7", Name = "Maths", Picurl = "p", Remark = "", Score = 4.5m, UserName = "ann", Image = new byte[] { 1 }, AppPath = "", GroupID = 1 });
+                // No picture, remark or path: the columns stay NULL.
+                App music = new App { AppID = "8", Name = "Music", Picurl = "p", Score = 3, UserName = "bob", GroupID = 1 };
                 bll.InsertApp(music);
 
                 App app = bll.GetListApp("ann").Single();
                 Assert.Equal("Maths", app.Name);
-                Assert.Equal(4m, app.Score);
+                Assert.Equal(4.5m, app.Score);
+                Assert.Equal(0, TempDatabase.OpenHandles());
                 Assert.Equal(1, bll.DeleteAllApp("ann"));
                 Assert.Empty(bll.GetListApp("ann"));
-                Assert.Single(bll.GetListApp("bob"));
+                Assert.Equal("", bll.GetListApp("bob").Single().Remark);
+                bll.UpdateApp(music);
+                bll.UpdateApp(music);
                 // An app installed in this session is uninstalled through the object it was inserted as.
                 Assert.Equal(1, bll.DeleteApp(music));
                 Assert.Empty(bll.GetListApp("bob"));
@@ -64,19 +70,31 @@ namespace Zennolio.Tests
         {
             using (new TempDatabase())
             {
+                // An earlier database holds a message ann read on 2 January 2020: it is copied with its time.
+                string current = SqLiteDbHelper.DataBasePath;
+                SqLiteDbHelper.DataBasePath = SqLiteDbHelper.HistoryDataBasePath;
+                SqLiteDbHelper.ExecuteSql("CREATE TABLE ChatRecord([ID] integer PRIMARY KEY NOT NULL,[UserName] nvarchar(128) NOT NULL,[FriendName] nvarchar(128) NOT NULL,[MessageType] integer,[SendTime] DATETIME NOT NULL,[IsRead] integer NOT NULL,[Message] BLOB NULL)");
+                SqLiteDbHelper.ExecuteSql("insert into ChatRecord values(5,'ann','carol',1,'2020-01-02 08:30:00',0,'<Text>old</Text>')");
+                SqLiteDbHelper.DataBasePath = current;
                 BLL_HQ_ChatRecord.Initialization();
-                for (int i = 1; i <= 3; i++)
+                int total = 0;
+                Assert.Equal(new DateTime(2020, 1, 2, 8, 30, 0), BLL_HQ_ChatRecord.SearchChatRecordByTime("ann", "carol", 10, 1, new DateTime(2020, 1, 2), ref total).Single().SendTime);
+
+                Assert.Equal(2, BLL_HQ_ChatRecord.InsertFileRelation(new ChatRecord { UserName = "ann", FriendName = "bob", MessageType = 1, Message = "<Text>hello 1</Text>", IsRead = false }));
+                for (int i = 2; i <= 3; i++)
                     BLL_HQ_ChatRecord.InsertFileRelation(new ChatRecord { UserName = "ann", FriendName = "bob", MessageType = 1, Message = "<Text>hello " + i + "</Text>", IsRead = false });
                 BLL_HQ_ChatRecord.InsertFileRelation(new ChatRecord { UserName = "bob", FriendName = "ann", MessageType = 1, Message = "<Text>bye</Text>", IsRead = true });
 
-                int total = 0;
                 var page2 = BLL_HQ_ChatRecord.SearchChatRecord("ann", "bob", 2, 2, ref total);
                 Assert.Equal(new[] { "<Text>hello 3</Text>", "<Text>bye</Text>" }, page2.Select(r => r.Message));
-                Assert.Equal(3, total);
+                Assert.Equal(4, total);
                 Assert.Equal(4, BLL_HQ_ChatRecord.GetTotalPage("ann", "bob"));
 
                 Assert.Equal("<Text>bye</Text>", BLL_HQ_ChatRecord.SearchChatRecordByContent("ann", "bob", 10, 1, "bye", ref total).Single().Message);
+                Assert.Equal(1, total);
                 Assert.Equal(4, BLL_HQ_ChatRecord.SearchChatRecordByTime("ann", "bob", 10, 1, DateTime.Now, ref total).Count);
+                Assert.Equal(4, total);
+                Assert.Equal(0, TempDatabase.OpenHandles());
                 Assert.Empty(BLL_HQ_ChatRecord.SearchChatRecordByTime("ann", "bob", 10, 1, DateTime.Now.AddDays(-2), ref total));
 
                 Assert.Equal(3, BLL_HQ_ChatRecord.GetNoReadCount("ann"));
@@ -97,6 +115,7 @@ namespace Zennolio.Tests
                     Thread.Sleep(1100);
                 }
                 Assert.Equal(new[] { "b", "c", "d" }, BLL_Recently_HQ_User.Search("ann").Select(u => u.Friend_UserName).OrderBy(f => f));
+                Assert.Equal(0, TempDatabase.OpenHandles());
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 using Zennolio.Common.SQLite;
 
@@ -18,8 +19,14 @@ namespace Zennolio.Tests
 
         public void Dispose()
         {
-            foreach (string suffix in new[] { "", "-wal", "-shm" })
+            foreach (string suffix in new[] { "", "-wal", "-shm", ".history", ".history-wal", ".history-shm" })
                 File.Delete(SqLiteDbHelper.DataBasePath + suffix);
+        }
+
+        /// <summary>How many files of the database this process holds open (a reader left open keeps its connection).</summary>
+        public static int OpenHandles()
+        {
+            return new DirectoryInfo("/proc/self/fd").GetFiles().Count(fd => (fd.LinkTarget ?? "").StartsWith(SqLiteDbHelper.DataBasePath));
         }
     }
 }

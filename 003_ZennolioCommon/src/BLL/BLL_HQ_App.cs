@@ -24,9 +24,9 @@ namespace Zennolio.Common.BLL
         {
             StringBuilder sql = new StringBuilder();
             sql.Append(string.Format("select * from {0} ", TableName));
-            // Every column read here must be non-NULL. The direct casts throw on DBNull, and the
-            // IsNullOrEmpty checks only turn empty text into string.Empty.
-            SQLiteDataReader rd = SqLiteDbHelper.ExecuteHistoryDBReader(sql.ToString());
+            // Every column read here but Image, Remark and AppPath must be non-NULL: the direct
+            // casts throw on DBNull. A NULL Image reads as null, a NULL Remark or AppPath as string.Empty.
+            using SQLiteDataReader rd = SqLiteDbHelper.ExecuteHistoryDBReader(sql.ToString());
             while (rd.Read())
             {
                 App app = new App();
@@ -35,13 +35,13 @@ namespace Zennolio.Common.BLL
                 app.IsExe = (bool)rd["IsExe"];
                 app.Name = (string)rd["Name"];
                 app.Picurl = (string)rd["Picurl"];
-                app.Remark = string.IsNullOrEmpty((string)rd["Remark"]) ? string.Empty : (string)rd["Remark"];
+                app.Remark = string.IsNullOrEmpty(rd["Remark"] as string) ? string.Empty : (string)rd["Remark"];
                 app.Score = (decimal)rd["Score"];
                 app.UserName = (string)rd["UserName"];
-                app.Image = (byte[])rd["Image"];
+                app.Image = rd["Image"] as byte[];
                 app.InstallCount = int.Parse(rd["InstallCount"].ToString());
                 app.GroupID = int.Parse(rd["GroupID"].ToString());
-                app.AppPath = string.IsNullOrEmpty((string)rd["AppPath"]) ? string.Empty : (string)rd["AppPath"];
+                app.AppPath = string.IsNullOrEmpty(rd["AppPath"] as string) ? string.Empty : (string)rd["AppPath"];
                 app.Recommend = (bool)rd["Recommend"];
                 // Appends to the static list, so reading twice in one process holds each entry
                 // twice.
@@ -111,7 +111,7 @@ namespace Zennolio.Common.BLL
             StringBuilder sql = new StringBuilder();
             sql.Append(string.Format("select * from {0} where UserName='{1}'", TableName, SqlText(userName)));
             // The same non-NULL rule as in GetHistoryDB applies to every column.
-            SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(sql.ToString());
+            using SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(sql.ToString());
             while (rd.Read())
             {
                 App app = new App();
@@ -120,13 +120,13 @@ namespace Zennolio.Common.BLL
                 app.IsExe = (bool)rd["IsExe"];
                 app.Name = (string)rd["Name"];
                 app.Picurl = (string)rd["Picurl"];
-                app.Remark = string.IsNullOrEmpty((string)rd["Remark"]) ? string.Empty : (string)rd["Remark"];
+                app.Remark = string.IsNullOrEmpty(rd["Remark"] as string) ? string.Empty : (string)rd["Remark"];
                 app.Score = (decimal)rd["Score"];
                 app.UserName = (string)rd["UserName"];
-                app.Image = (byte[])rd["Image"];
+                app.Image = rd["Image"] as byte[];
                 app.InstallCount = int.Parse(rd["InstallCount"].ToString());
                 app.GroupID = int.Parse(rd["GroupID"].ToString());
-                app.AppPath = string.IsNullOrEmpty((string)rd["AppPath"]) ? string.Empty : (string)rd["AppPath"];
+                app.AppPath = string.IsNullOrEmpty(rd["AppPath"] as string) ? string.Empty : (string)rd["AppPath"];
                 app.Recommend = (bool)rd["Recommend"];
                 list.Add(app);
             }
@@ -150,7 +150,7 @@ namespace Zennolio.Common.BLL
                                 SqLiteDbHelper.MakeSQLiteParameter("@Name", DbType.String,app.Name),
                                 SqLiteDbHelper.MakeSQLiteParameter("@Picurl", DbType.String,app.Picurl),
                                 SqLiteDbHelper.MakeSQLiteParameter("@Remark", DbType.String,app.Remark), 
-                                SqLiteDbHelper.MakeSQLiteParameter("@Score", DbType.Int32,app.Score),
+                                SqLiteDbHelper.MakeSQLiteParameter("@Score", DbType.Decimal,app.Score),
                                 SqLiteDbHelper.MakeSQLiteParameter("@UserName", DbType.String,app.UserName),
                                 SqLiteDbHelper.MakeSQLiteParameter("@Image", DbType.Binary,app.Image),
                                 SqLiteDbHelper.MakeSQLiteParameter("@InstallCount", DbType.Int32,app.InstallCount),

@@ -53,8 +53,8 @@ namespace Zennolio.Common.BLL
                     //插入历史数据
                     if (HistoryDBResult.Count > 0)
                     {
-                        // Each row goes through InsertFileRelation, so it gets a new ID and the
-                        // time of copying as its SendTime.
+                        // Each row goes through InsertFileRelation, so it gets a new ID and keeps
+                        // its SendTime.
                         foreach (ChatRecord item in HistoryDBResult)
                         {
                             InsertFileRelation(item);
@@ -81,7 +81,7 @@ namespace Zennolio.Common.BLL
         /// <returns></returns>
         public static int InsertFileRelation(ChatRecord info)
         {
-            // Stays 0 when info is null or GetSingle returns null.
+            // The new row's ID; stays 0 when info is null.
             int ID = 0;
             if (info != null)
             {
@@ -89,16 +89,17 @@ namespace Zennolio.Common.BLL
                 insertSql.Append("insert into ChatRecord(");
                 insertSql.Append("UserName,FriendName,MessageType,Message,IsRead,SendTime)");
                 insertSql.Append(" values (");
-                // SendTime is never taken from info. SQLite stamps the local time as text
-                // 'YYYY-MM-DD HH:MM:SS' when the row is written, and the date search matches on
-                // that text.
-                insertSql.Append("@UserName,@FriendName,@MessageType,@Message,@IsRead,datetime(CURRENT_TIMESTAMP,'localtime'))");
+                // SendTime is info's when set, else SQLite stamps the local time; either is text
+                // 'YYYY-MM-DD HH:MM:SS', and the date search matches on that text.
+                insertSql.Append("@UserName,@FriendName,@MessageType,@Message,@IsRead,coalesce(@SendTime,datetime(CURRENT_TIMESTAMP,'localtime')))");
+                insertSql.Append(";select last_insert_rowid()");
                 // IsRead is stored inverted: true becomes 0 and false becomes 1.
                 SQLiteParameter[] parameters = {SqLiteDbHelper.MakeSQLiteParameter("@UserName", DbType.String, info.UserName),
                                 SqLiteDbHelper.MakeSQLiteParameter("@FriendName", DbType.String, info.FriendName),
                                 SqLiteDbHelper.MakeSQLiteParameter("@MessageType", DbType.Int32, info.MessageType),
                                 SqLiteDbHelper.MakeSQLiteParameter("@Message", DbType.String, info.Message),
-                                SqLiteDbHelper.MakeSQLiteParameter("@IsRead",DbType.Int32,info.IsRead?0:1)
+                                SqLiteDbHelper.MakeSQLiteParameter("@IsRead",DbType.Int32,info.IsRead?0:1),
+                                SqLiteDbHelper.MakeSQLiteParameter("@SendTime", DbType.String, info.SendTime == DateTime.MinValue ? null : info.SendTime.ToString("yyyy-MM-dd HH:mm:ss"))
 
                                                          };
 
@@ -133,7 +134,7 @@ namespace Zennolio.Common.BLL
                 getSql.Append(string.Format("select * from (select * from ChatRecord WHERE ((UserName = '{0}' and FriendName = '{1}') || (UserName = '{2}' and FriendName = '{3}'))"
                     + ") order by id limit '{4}' offset '{5}'", SqlText(userName), SqlText(friendName), SqlText(friendName), SqlText(userName), pageCount, pageCount * (pageIndex - 1)));
 
-                SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
+                using SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
                 while (rd.Read())
                 {
                     // A NULL Message or SendTime makes the cast or parse below throw, and that
@@ -151,7 +152,7 @@ namespace Zennolio.Common.BLL
                 }
 
                 StringBuilder sqlCount = new StringBuilder();
-                sqlCount.Append(string.Format("select count(*) from ChatRecord WHERE UserName = '{0}' and FriendName = '{1}'",
+                sqlCount.Append(string.Format("select count(*) from ChatRecord WHERE ((UserName = '{0}' and FriendName = '{1}') || (UserName = '{1}' and FriendName = '{0}'))",
                             SqlText(userName), SqlText(friendName)));
                 Object obj = SqLiteDbHelper.GetSingle(sqlCount.ToString());
                 pageTotal = Convert.ToInt32(obj);
@@ -187,7 +188,7 @@ namespace Zennolio.Common.BLL
                 // wildcards. It must appear after a <Text> tag and before a later </Text>.
                 getSql.Append(string.Format("select * from (select * from ChatRecord WHERE ((UserName = '{0}' and FriendName = '{1}') || (UserName = '{2}' and FriendName = '{3}'))"
                       + " and Message like('%<Text>%{4}%</Text>%')) order by id limit '{5}' offset '{6}'", SqlText(userName), SqlText(friendName), SqlText(friendName), SqlText(userName), SqlText(searchContent), pageCount, pageCount * (pageIndex - 1)));
-                SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
+                using SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
                 while (rd.Read())
                 {
                     ChatRecord ChatRecord = new ChatRecord();
@@ -203,7 +204,7 @@ namespace Zennolio.Common.BLL
                 }
 
                 StringBuilder sqlCount = new StringBuilder();
-                sqlCount.Append(string.Format("select count(*) from ChatRecord WHERE UserName = '{0}' and FriendName = '{1}' and Message like('%<Text>%{2}%</Text>%')",
+                sqlCount.Append(string.Format("select count(*) from ChatRecord WHERE ((UserName = '{0}' and FriendName = '{1}') || (UserName = '{1}' and FriendName = '{0}')) and Message like('%<Text>%{2}%</Text>%')",
                     SqlText(userName), SqlText(friendName), SqlText(searchContent)));
                 Object obj = SqLiteDbHelper.GetSingle(sqlCount.ToString());
                 pageTotal = Convert.ToInt32(obj);
@@ -234,7 +235,7 @@ namespace Zennolio.Common.BLL
                 string time1 = time.ToString("yyyy-MM-dd");
                 getSql.Append(string.Format("select * from (select * from ChatRecord WHERE ((UserName = '{0}' and FriendName = '{1}') || (UserName = '{2}' and FriendName = '{3}'))"
                      + " and SendTime like('%{4}%')) order by id limit '{5}' offset '{6}'", SqlText(userName), SqlText(friendName), SqlText(friendName), SqlText(userName), time1, pageCount, pageCount * (pageIndex - 1)));
-                SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
+                using SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
                 while (rd.Read())
                 {
                     ChatRecord ChatRecord = new ChatRecord();
@@ -250,7 +251,7 @@ namespace Zennolio.Common.BLL
                 }
 
                 StringBuilder sqlCount = new StringBuilder();
-                sqlCount.Append(string.Format("select count(*) from ChatRecord WHERE UserName = '{0}' and FriendName = '{1}' and SendTime like('%{2}%')",
+                sqlCount.Append(string.Format("select count(*) from ChatRecord WHERE ((UserName = '{0}' and FriendName = '{1}') || (UserName = '{1}' and FriendName = '{0}')) and SendTime like('%{2}%')",
                     SqlText(userName), SqlText(friendName), time1));
                 Object obj = SqLiteDbHelper.GetSingle(sqlCount.ToString());
                 pageTotal = Convert.ToInt32(obj);
@@ -280,7 +281,7 @@ namespace Zennolio.Common.BLL
                 // the reverse direction.
                 getSql.Append(string.Format("select * from (select * from ChatRecord WHERE UserName = '{0}' and FriendName = '{1}') order by id limit '{2}' offset '{3}'"
                     , SqlText(userName), SqlText(friendName), pageCount, pageCount * (pageIndex - 1)));
-                SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
+                using SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
                 while (rd.Read())
                 {
                     ChatRecord ChatRecord = new ChatRecord();
@@ -317,7 +318,7 @@ namespace Zennolio.Common.BLL
                 // Reading leaves the rows unread; only UpdateChatRecordStatus sets IsRead to 0.
                 getSql.Append(string.Format("select * from ChatRecord WHERE UserName = '{0}' and FriendName = '{1}' and IsRead=1 "//IsRead=0表示已读，1为未读
                     , SqlText(userName), SqlText(friendName)));
-                SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
+                using SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
                 while (rd.Read())
                 {
                     ChatRecord ChatRecord = new ChatRecord();
@@ -370,7 +371,7 @@ namespace Zennolio.Common.BLL
                 StringBuilder sql = new StringBuilder();
                 sql.Append(string.Format("select * from {0}", "ChatRecord"));
                 // Reads from the earlier database, not the current one.
-                SQLiteDataReader rd = SqLiteDbHelper.ExecuteHistoryDBReader(sql.ToString());
+                using SQLiteDataReader rd = SqLiteDbHelper.ExecuteHistoryDBReader(sql.ToString());
                 while (rd.Read())
                 {
                     ChatRecord file = new ChatRecord();

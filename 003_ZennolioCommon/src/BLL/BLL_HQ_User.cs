@@ -107,7 +107,7 @@ namespace Zennolio.Common.BLL
                 strSQL.Append("select * from HQCS_UserNew");
                 // Reads through ExecuteHistoryDBReader instead of ExecuteReader, so the source of
                 // these rows can differ from the live table.
-                SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteHistoryDBReader(strSQL.ToString());
+                using SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteHistoryDBReader(strSQL.ToString());
                 while (SqLitedr.Read())
                 {
                     HQ_User user = new HQ_User();
@@ -155,7 +155,7 @@ namespace Zennolio.Common.BLL
                 // Newest first, since every insert and update stamps CreateDate with the current
                 // local time.
                 strSQL.Append("select * from HQCS_UserNew ORDER BY CreateDate DESC");
-                SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteReader(strSQL.ToString());
+                using SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteReader(strSQL.ToString());
                 while (SqLitedr.Read())
                 {
                     HQ_User user = new HQ_User();
@@ -192,7 +192,7 @@ namespace Zennolio.Common.BLL
             HQ_User user = new HQ_User();
             StringBuilder strSQL = new StringBuilder();
             strSQL.Append("select * from HQCS_UserNew ORDER BY CreateDate DESC LIMIT 1");
-            SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteReader(strSQL.ToString());
+            using SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteReader(strSQL.ToString());
             if (SqLitedr.Read())
             {
                 try
@@ -337,7 +337,7 @@ namespace Zennolio.Common.BLL
             HQ_User user = new HQ_User();
             StringBuilder strSQL = new StringBuilder();
             strSQL.Append("select * from HQCS_UserNew where ID=" + id + "");
-            SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteReader(strSQL.ToString());
+            using SQLiteDataReader SqLitedr = SqLiteDbHelper.ExecuteReader(strSQL.ToString());
             if (SqLitedr.Read())
             {
                 try

@@ -91,7 +91,7 @@ namespace Zennolio.Common.BLL
                 strSql.Append(string.Format("select * from Recently_HQ_User"));
                 // Rows are appended to the static HistoryDBResult, so every call adds to whatever
                 // earlier calls loaded.
-                var dr = SqLiteDbHelper.ExecuteHistoryDBReader(strSql.ToString());
+                using var dr = SqLiteDbHelper.ExecuteHistoryDBReader(strSql.ToString());
                 while (dr.Read())
                 {
                     Zennolio.Common.Model.Recently_Hq_User entity = new Zennolio.Common.Model.Recently_Hq_User();
@@ -188,7 +188,7 @@ namespace Zennolio.Common.BLL
                 // No ORDER BY is used, so callers that need the newest first must sort by SendTime
                 // themselves.
                 strSql.Append(string.Format("select * from Recently_HQ_User WHERE UserName = '{0}'", EscapeSql(userName)));
-                var dr = SqLiteDbHelper.ExecuteReader(strSql.ToString());
+                using var dr = SqLiteDbHelper.ExecuteReader(strSql.ToString());
                 while (dr.Read())
                 {
                     Zennolio.Common.Model.Recently_Hq_User entity = new Zennolio.Common.Model.Recently_Hq_User();

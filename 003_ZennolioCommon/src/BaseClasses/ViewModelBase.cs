@@ -66,13 +66,16 @@ namespace Zennolio.Common.BaseClasses
         }
 
         /// <summary>
-        /// 调用WebAPI -- an HTTP GET of the address, giving the reply's body
+        /// 调用WebAPI -- an HTTP POST to the address with its query as the form body, so that the
+        /// user name and password stay out of the address; gives the reply's body
         /// </summary>
         public StringBuilder CallWebAPI(StringBuilder url)
         {
+            string[] parts = url.ToString().Split(new[] { '?' }, 2);
             using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
             {
-                return new StringBuilder(client.DownloadString(url.ToString()));
+                client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                return new StringBuilder(client.UploadString(parts[0], parts.Length > 1 ? parts[1] : ""));
             }
         }
 

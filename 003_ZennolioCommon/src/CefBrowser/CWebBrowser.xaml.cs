@@ -18,11 +18,12 @@ namespace Zennolio.Common.CefBrowser
     {
         /// <summary>
         /// Every constructor overwrites this, so it always points at the most recently created
-        /// window. browser_FrameLoadEnd reads the address through it.
+        /// window.
         /// </summary>
         public static CWebBrowser Instance;
         /// <summary>
-        /// Only the title, width and height constructor assigns this. LoginOut reads it.
+        /// Only the title, width and height constructor assigns this; LoginOut falls back to the
+        /// program's aggregator.
         /// </summary>
         public IEventAggregator eventAggregator;
         private WebbrowserLoading webloading;
@@ -182,30 +183,32 @@ namespace Zennolio.Common.CefBrowser
                     webloading.Show();
                     webloading.Activate();
                 }
+                // CEF starts once per process, before any cookie is set.
+                CefSettings cefsetings = new CefSettings();
+                if (!Cef.IsInitialized)
+                    Cef.Initialize(cefsetings, true, false);
                 if (ObsCookieCollection != null && ObsCookieCollection.Count > 0)
                 {
                     // Only the first two cookies in the collection are copied, each for the target
-                    // address with an empty domain. Any further cookies are ignored.
-                    Cef.SetCookie(AddressTemp, "", ObsCookieCollection[0].Name, ObsCookieCollection[0].Value, DateTime.Now);
+                    // address with an empty domain, alive for a day. Any further cookies are ignored.
+                    Cef.SetCookie(AddressTemp, "", ObsCookieCollection[0].Name, ObsCookieCollection[0].Value, DateTime.Now.AddDays(1));
                     if (ObsCookieCollection.Count > 1)
                     {
-                        Cef.SetCookie(AddressTemp, "", ObsCookieCollection[1].Name, ObsCookieCollection[1].Value, DateTime.Now);
+                        Cef.SetCookie(AddressTemp, "", ObsCookieCollection[1].Name, ObsCookieCollection[1].Value, DateTime.Now.AddDays(1));
                     }
                 }
-                CefSettings cefsetings = new CefSettings();
-                Cef.Initialize(cefsetings, true, false);
                 browser.Address = AddressTemp;
                 // The page reaches CallbackObjectForJs as "callbackObj". The script injected in
                 // browser_FrameLoadEnd calls callbackObj.closeWindow, so the two names must match.
-                browser.RegisterJsObject("callbackObj", new CallbackObjectForJs());              
+                browser.RegisterJsObject("callbackObj", new CallbackObjectForJs { Owner = this });
                 browser.FrameLoadEnd += browser_FrameLoadEnd;
                 browser.RequestHandler = new RequestHandler();
                 // The browser enters the visual tree only after its address and handlers are set.
                 cwBrowser.Content = browser;
             }
-            catch (Exception)
+            catch (Exception exc)
             {
-
+                new Zennolio.Common.Custom.MessageAlert(0, "操作提示:", exc.Message).ShowDialog();
             }
         }
         private void browser_FrameLoadEnd(object sender, FrameLoadEndEventArgs e)
@@ -221,7 +224,7 @@ namespace Zennolio.Common.CefBrowser
                             // The match is case-sensitive, and "App" at position 0 does not count.
                             // On a match, the first child of 'history' inside the 'selfAdapting'
                             // frame is rewired to close the window.
-                            if (Instance.browser.Address.IndexOf("App") > 0)
+                            if (browser.Address.IndexOf("App") > 0)
                             {
                                 browser.ExecuteScriptAsync("document.getElementById('selfAdapting').contentWindow.document.getElementById('history').children[0].onclick=function(){callbackObj.closeWindow();}");
                             }
@@ -317,7 +320,7 @@ namespace Zennolio.Common.CefBrowser
                 // "test".
                 browser.Dispose();
             }
-            eventAggregator.GetEvent<LoginOutEvent>().Publish("test");
+            (eventAggregator ?? ServiceLocator.Current.GetInstance<IEventAggregator>()).GetEvent<LoginOutEvent>().Publish("test");
         }
     }
 }

@@ -41,10 +41,9 @@ namespace Zennolio.Common.CefBrowser
         {
             MessageAlert alert = new MessageAlert(1, "操作提示:",message);
             alert.ShowDialog();
-            // The return value mirrors retval, so a "no" answer also reports the dialog as
-            // unhandled.
+            // The dialog was shown either way; retval carries the answer.
             retval = alert.YesBtnSelected;
-            return retval;
+            return true;
         }
 
         bool IJsDialogHandler.OnJSPrompt(IWebBrowser browser, string url, string message, string defaultValue, out bool retval, out string result)
@@ -67,17 +66,17 @@ namespace Zennolio.Common.CefBrowser
         {
             if (request.Url == "http://www.portal.example/")
             {
-                // The browser view is closed instead of loading the portal home; dispatched to the
-                // UI thread because this callback does not run on it, and returning true cancels
-                // the navigation.
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => CWebBrowser.Instance.Button_Click(null,null)));
+                // The window of this browser is closed instead of loading the portal home; dispatched
+                // to the UI thread because this callback does not run on it, and returning true
+                // cancels the navigation.
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => ((CWebBrowser)Window.GetWindow((ChromiumWebBrowser)browser)).Button_Click(null,null)));
                 return true;
             }
             else if (request.Url == "http://www.portal.example/LoginOut.aspx")
             {
                 // Logout is handled by the app rather than the page, so the navigation is
                 // cancelled here too.
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => CWebBrowser.Instance.LoginOut()));
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => ((CWebBrowser)Window.GetWindow((ChromiumWebBrowser)browser)).LoginOut()));
                 return true;
             }
             else
@@ -113,6 +112,9 @@ namespace Zennolio.Common.CefBrowser
     /// </summary>
     public class CallbackObjectForJs
     {
+        /// <summary>The window whose page holds this object.</summary>
+        public CWebBrowser Owner;
+
         /// <summary>
         /// 自定义的关闭事件，JS调用时会触发C#的响应事件
         /// </summary>
@@ -120,7 +122,7 @@ namespace Zennolio.Common.CefBrowser
         {
             // Script calls arrive off the UI thread, so the close goes through the dispatcher, the
             // same path as navigating to the portal home.
-            System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => CWebBrowser.Instance.Button_Click(null, null)));
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => Owner.Button_Click(null, null)));
         }
     }
 }

@@ -191,8 +191,10 @@ namespace Zennolio.Common.Custom
                 //保存Xml
                 cfg.Save(ConfigurationSaveMode.Minimal);
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                // Nothing was saved, so the user is told rather than left to think it was.
+                new MessageAlert(0, "操作提示", "设置保存失败：" + exc.Message).ShowDialog();
             }
         }
 

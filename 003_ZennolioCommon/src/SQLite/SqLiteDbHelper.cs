@@ -35,7 +35,8 @@ namespace Zennolio.Common.SQLite
             SQLiteConnection connection = new SQLiteConnection("Data Source=" + path);
             connection.Open();
             // Write-ahead logging, so a reader left open by a caller never blocks a later write.
-            new SQLiteCommand("PRAGMA journal_mode=WAL", connection).ExecuteNonQuery();
+            using (SQLiteCommand pragma = new SQLiteCommand("PRAGMA journal_mode=WAL", connection))
+                pragma.ExecuteNonQuery();
             return connection;
         }
 

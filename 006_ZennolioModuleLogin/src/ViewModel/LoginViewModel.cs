@@ -104,9 +104,13 @@ namespace Zennolio.Module.Login.ViewModel
             JsonObject json;
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(GetUriByKey("LoginPath")
-                    + "?UserName=" + Uri.EscapeDataString(ObjectEntity.UserName) + "&PassWord=" + Uri.EscapeDataString(CurrentPassword));
+                // The name and password go in the form body, not in the address.
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(GetUriByKey("LoginPath"));
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
                 request.CookieContainer = new CookieContainer();
+                using (StreamWriter writer = new StreamWriter(request.GetRequestStream()))
+                    writer.Write("UserName=" + Uri.EscapeDataString(ObjectEntity.UserName) + "&PassWord=" + Uri.EscapeDataString(CurrentPassword));
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {

@@ -223,7 +223,7 @@ namespace Zennolio.Module.App.ViewModel {
             string UserName = string.Empty;
             string PassWord = string.Empty;
             if( ObsCookieCollection.Count > 0 ) {
-                string sCookieInfo = ObsCookieCollection[1].Value;
+                string sCookieInfo = ObsCookieCollection[ObsCookieCollection.Count > 1 ? 1 : 0].Value;
                 string[] sCookieValue = sCookieInfo.Split( '&' );
                 int iIndex;
                 for( iIndex = 0; iIndex < sCookieValue.Count(); iIndex++ ) {
@@ -265,7 +265,7 @@ namespace Zennolio.Module.App.ViewModel {
                 string UserName = string.Empty;
                 string PassWord = string.Empty;
                 if( ObsCookieCollection.Count > 0 ) {
-                    string sCookieInfo = ObsCookieCollection[1].Value;
+                    string sCookieInfo = ObsCookieCollection[ObsCookieCollection.Count > 1 ? 1 : 0].Value;
                     string[] sCookieValue = sCookieInfo.Split( '&' );
                     int iIndex;
                     for( iIndex = 0; iIndex < sCookieValue.Count(); iIndex++ ) {
@@ -725,7 +725,7 @@ namespace Zennolio.Module.App.ViewModel {
                 if( e.LeftButton == MouseButtonState.Pressed ) {
                     Point clickPoint = e.GetPosition( (Canvas)sender );
                     HitTestResult o_Result = VisualTreeHelper.HitTest( (Canvas)sender, clickPoint );
-                    CurrentButton = DragUtils.FindVisualParent<Button>( o_Result.VisualHit );
+                    CurrentButton = DragUtils.FindVisualParent<Button>( o_Result?.VisualHit );
                     bool isViewTag = false;
                     if( o_Result != null ) {
                         ListBoxItem clickItem = DragUtils.FindVisualParent<ListBoxItem>( o_Result.VisualHit );
@@ -1138,7 +1138,7 @@ namespace Zennolio.Module.App.ViewModel {
                 string PassWord = string.Empty;
                 if( ObsCookieCollection.Count > 0 ) {
                     BusyVisibility = Visibility.Visible;
-                    string sCookieInfo = ObsCookieCollection[1].Value;
+                    string sCookieInfo = ObsCookieCollection[ObsCookieCollection.Count > 1 ? 1 : 0].Value;
                     string[] sCookieValue = sCookieInfo.Split( '&' );
                     //如果第二个Cookie解析数组为空,则将地一个cookie解析赋给字符串数组sCookieValue
                     if( sCookieValue.Length < 10 ) {

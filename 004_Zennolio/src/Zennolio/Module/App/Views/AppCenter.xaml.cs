@@ -83,13 +83,13 @@ namespace Zennolio.Module.App.Views
             CurrentPage = 1;
             // Page count rounds up by eight: 17 apps give 17 / 8 + 1 = 3 pages, 16 apps give 2,
             // and an empty list gives 0, so the paging buttons then do nothing.
-            if ( m_VM.ObsApp.Count % 8 > 0 )
+            if ( m_VM.ObsTempApp.Count % 8 > 0 )
             {
-                PageCount = m_VM.ObsApp.Count / 8 + 1;
+                PageCount = m_VM.ObsTempApp.Count / 8 + 1;
             }
             else
             {
-                PageCount = m_VM.ObsApp.Count / 8;
+                PageCount = m_VM.ObsTempApp.Count / 8;
             }
 
             // Checking this button raises its Checked handler, which loads the newest apps once
@@ -126,18 +126,21 @@ namespace Zennolio.Module.App.Views
         private void radioBtnNew_Checked( object sender, RoutedEventArgs e )
         {
             m_VM.BestNewAppCommand.Execute( null );
+            CurrentPage = 1;
 
         }
 
         private void radioBtnHot_Checked( object sender, RoutedEventArgs e )
         {
             m_VM.RenmenAppCommand.Execute( null );
+            CurrentPage = 1;
 
         }
 
         private void radioBtnRecommend_Checked( object sender, RoutedEventArgs e )
         {
             m_VM.RecommendCommand.Execute( null );
+            CurrentPage = 1;
 
         }
 
@@ -152,8 +155,20 @@ namespace Zennolio.Module.App.Views
                 int ID = CurrentPage;
 
                 // Take then Skip yields the page before the current one: on page 3,
-                // Take(16).Skip(8) gives items 9 to 16, which is page 2.
-                m_VM.ObsApp = m_VM.ObsTempApp.Take( ( ID - 1 ) * 8 ).Skip( ( ID - 2 ) * 8 ).ToList();
+                // Take(16).Skip(8) gives items 9 to 16, which is page 2 of the active view.
+                if ( radioBtnHot.IsChecked.Value )
+                {
+                    m_VM.ObsApp = m_VM.ObsTempApp.OrderByDescending( a => a.InstallCount )
+                            .Take( ( ID - 1 ) * 8 ).Skip( ( ID - 2 ) * 8 ).ToList();
+                }
+                else if ( radioBtnRecommend.IsChecked.Value )
+                {
+                    m_VM.ObsApp = m_VM.ObsTempApp.Where( a => a.Recommend == true ).Take( ( ID - 1 ) * 8 ).Skip( ( ID - 2 ) * 8 ).ToList();
+                }
+                else
+                {
+                    m_VM.ObsApp = m_VM.ObsTempApp.OrderByDescending( a => a.AddTime ).Take( ( ID - 1 ) * 8 ).Skip( ( ID - 2 ) * 8 ).ToList();
+                }
 
                 CurrentPage -= 1;
 
@@ -171,18 +186,18 @@ namespace Zennolio.Module.App.Views
                 if ( radioBtnHot.IsChecked.Value )
                 {
                     m_VM.ObsApp = m_VM.ObsTempApp.OrderByDescending( a => a.InstallCount )
-                            .Skip( CurrentPage * 8 ).ToList();
+                            .Skip( CurrentPage * 8 ).Take( 8 ).ToList();
                 }
                 else if ( radioBtnRecommend.IsChecked.Value )
                 {
-                    m_VM.ObsApp = m_VM.ObsTempApp.Where( a => a.Recommend == true ).Skip( CurrentPage * 8 ).ToList();
+                    m_VM.ObsApp = m_VM.ObsTempApp.Where( a => a.Recommend == true ).Skip( CurrentPage * 8 ).Take( 8 ).ToList();
 
                 }
                 else
                 {
                     // Skip(CurrentPage * 8) starts the next page: from page 1 it skips 8 and
-                    // begins at the ninth app.
-                    m_VM.ObsApp = m_VM.ObsTempApp.Skip( CurrentPage * 8 ).ToList();
+                    // begins at the ninth app, newest first as the first page.
+                    m_VM.ObsApp = m_VM.ObsTempApp.OrderByDescending( a => a.AddTime ).Skip( CurrentPage * 8 ).Take( 8 ).ToList();
                 }
 
                 CurrentPage += 1;
