@@ -1080,7 +1080,7 @@ public class agsXMPPmethods
 				return;
 			}
 			RosterDic[username].RemoveGroup(groupname);
-			_xmppCon.RosterManager.UpdateRosterItem(RosterDic[username].Jid, RosterDic[username].Name, groupname);
+			_xmppCon.RosterManager.UpdateRosterItem(RosterDic[username].Jid, RosterDic[username].Name);
 		}
 		catch (Exception exc)
 		{
@@ -1942,6 +1942,8 @@ public class agsXMPPmethods
 		{
 			Thread thread = new Thread(() =>
 			{
+			try
+			{
 				m_To = RosterDic[toName].Jid;
 				SIIq siiq = new SIIq
 				{
@@ -1974,6 +1976,20 @@ public class agsXMPPmethods
 				m_Sid = Guid.NewGuid().ToString();
 				siiq.SI.Id = m_Sid;
 				_xmppCon.IqGrabber.SendIq(siiq, new IqCB(SiIqResult), null);
+			}
+			catch (Exception exc)
+			{
+				// An unknown contact or a missing file ends the offer here, not the process.
+				if ((null != _FileProgressCallBack))
+				{
+					_FileProgressCallBack(this, new XMPPmethodsProgressCallBackArgs
+					{
+						Result = false, 
+						ErrorStr = exc.Message
+					});
+				}
+				Logger.LogMessage((exc.Message + "||" + exc.StackTrace));
+			}
 			})
 			{
 				IsBackground = true
@@ -2010,7 +2026,8 @@ public class agsXMPPmethods
 						Error error = iq.Error;
 						if ((error == null))
 						{
-							Logger.LogMessage(string.Concat(iq.Error.Code, " ", iq.Error.Message));
+							// An error reply without an error element: the stanza itself is logged.
+							Logger.LogMessage(iq.ToString());
 						}
 						else
 						{
@@ -2147,10 +2164,10 @@ public class agsXMPPmethods
 
 	private void SendFile(IAsyncResult ar)
 	{
+		FileStream fileStream = null;
 		try
 		{
 			byte[] temp = new byte[1024];
-			FileStream fileStream;
 			if ((null == ar))
 			{
 				m_startDateTime = DateTime.Now;
@@ -2159,7 +2176,7 @@ public class agsXMPPmethods
 			else
 			{
 				if (_p2pSocks5Socket.Socket.Connected)
-					_p2pSocks5Socket.Socket.EndReceive(ar);
+					_p2pSocks5Socket.Socket.EndSend(ar);
 				fileStream = (ar.AsyncState as FileStream);
 				if (((DateTime.Now - m_lastProgressUpdate).Seconds >= 1))
 				{
@@ -2182,6 +2199,7 @@ public class agsXMPPmethods
 		}
 		catch (Exception exc)
 		{
+			(fileStream ?? ar?.AsyncState as FileStream)?.Close();
 			m_bytesTransmitted = 0;
 			Logger.LogMessage((exc.Message + "||" + exc.StackTrace));
 		}
@@ -2736,7 +2754,8 @@ public class agsXMPPmethods
 			RosterUser roster = new RosterUser
 			{
 				NickName = pres.From.Resource, 
-				UserName = pres.MucUser.Item.Jid.Bare, 
+				// A room that hides real addresses gives no jid: the occupant is known by its nickname.
+				UserName = pres.MucUser.Item.Jid?.Bare, 
 				IsRemove = false
 			};
 			switch (pres.MucUser.Item.Role)

@@ -92,6 +92,10 @@ namespace Zennolio.Tests
         {
             Client a = SignIn("ann"), b = SignIn("bob");
             Befriend(a, b);
+            a.Xmpp.AddRosterToGroup(b.Jid, "work");
+            a.Wait<XMPPmethodsRostersCallBackArgs>("_GetOneRosterCallBack", e => e.ResultData[0].UserName == b.Jid && e.ResultData[0].GroupName == "work");
+            a.Xmpp.RemoveRosterFromGroup(b.Jid, "work");
+            a.Wait<XMPPmethodsRostersCallBackArgs>("_GetOneRosterCallBack", e => e.ResultData[0].UserName == b.Jid && e.ResultData[0].GroupName == "");
             a.Xmpp.DelRoster(b.Jid, null);
             a.Wait<XMPPmethodsRostersCallBackArgs>("_GetOneRosterCallBack", e => e.ResultData[0].UserName == b.Jid && e.ResultData[0].IsRemove);
             Assert.False(a.Xmpp.EqualsUserStatus(b.Jid, UserStatusType.Online));
@@ -211,6 +215,8 @@ namespace Zennolio.Tests
             string file = Path.Combine(folder, "notes.txt");
             File.WriteAllText(file, string.Concat(Enumerable.Repeat("0123456789", 5000)));
 
+            a.Xmpp.SendFile(file, "nobody@localhost");
+            Assert.False(a.Wait<XMPPmethodsProgressCallBackArgs>("_FileProgressCallBack").Result);
             a.Xmpp.SendFile(file, b.Jid);
             ApplicationObj offer = b.Wait<XMPPmethodsApplicationsCallBackArgs>("_ApplicationReceiveCallBack", e => e.ResultData.Type == ApplicationType.FileTransfer).ResultData;
             Assert.Equal("notes.txt", offer.FileName);

@@ -102,8 +102,7 @@ namespace Zennolio.Module.PersonalCenter.ViewModel
                     break;
             }
 
-            // Only the personal-center branch creates the browser window; the other branches reuse
-            // cefWebAppWindow, which stays null until a personal-center page has been opened.
+            // Each page gets a new browser window; the personal-center one also shares the cookies.
             if (uriType == UriEnum.Home)
             {
                 // Asks for the personal-center data before the browser window opens.
@@ -120,7 +119,7 @@ namespace Zennolio.Module.PersonalCenter.ViewModel
             }
             else
             {
-
+                cefWebAppWindow = new CWebBrowser(title, 828, 602);
                 cefWebAppWindow.Title = title;
                 cefWebAppWindow.Show(url);
                 cefWebAppWindow.ShowDialog();
