@@ -114,9 +114,7 @@ namespace Zennolio.Module.AutoUpdate
                         MemoryStream ms = new MemoryStream(y.Result);
 
                         XmlSerializer xml = new XmlSerializer(typeof(UpdateListInfo));
-                        StreamReader reader = null;
-                       
-                        reader = new StreamReader(ms);
+                        using StreamReader reader = new StreamReader(ms);
                         UpdateListInfo serverXML = new UpdateListInfo();
                         serverXML = xml.Deserialize(reader) as UpdateListInfo;
                         Updater.serverXMLObj = new UpdateListInfo();
@@ -126,8 +124,7 @@ namespace Zennolio.Module.AutoUpdate
 
                         // local xml file version
                         XmlSerializer localXml = new XmlSerializer(typeof(UpdateListInfo));
-                        StreamReader localReader = null;
-                        localReader = new StreamReader(currentAppPath + "/update.xml");
+                        using StreamReader localReader = new StreamReader(currentAppPath + "/update.xml");
                         UpdateListInfo localXMLObj = localXml.Deserialize(localReader) as UpdateListInfo;
                         reader.Close();
                         localReader.Close();
@@ -149,9 +146,13 @@ namespace Zennolio.Module.AutoUpdate
                             
                         }
                     }
-                    catch (Exception)
+                    catch (Exception exc)
                     {
-                         
+                        // A check the user asked for reports that it failed.
+                        if (isAlert)
+                        {
+                            Application.Current.Dispatcher.Invoke(new Action(() => new MessageAlert(0, "系统提示", "检查更新失败：" + exc.Message).Show()));
+                        }
                     }
                 };
 
@@ -472,7 +473,7 @@ namespace Zennolio.Module.AutoUpdate
                 FileStream fs = null;
                 XmlSerializer xs = new XmlSerializer(typeof(UpdateListInfo));
                 fs = new FileStream(xmlFilePath, FileMode.Create, FileAccess.Write);
-                xs.Serialize(fs, serverXMLObj);
+                xs.Serialize(fs, uli);
 
                 fs.Dispose();
                 fs.Close();

@@ -20,6 +20,11 @@ namespace Zennolio.Tests
             }
             double done = 0;
             ToolsEnum reported = ToolsEnum.None;
+            // A missing archive, or an entry that cannot be written (a folder stands in its place), reports no completion.
+            new zipClass().Extract(Path.Combine(work, "missing.zip"), Path.Combine(work, "out"), "", ToolsEnum.App3, (s, value, tool) => done = value);
+            Directory.CreateDirectory(Path.Combine(work, "blocked\\sim", "data", "run.txt"));
+            new zipClass().Extract(zip, Path.Combine(work, "blocked"), "", ToolsEnum.App3, (s, value, tool) => done = value);
+            Assert.Equal(0, done);
             new zipClass().Extract(zip, Path.Combine(work, "out"), "", ToolsEnum.App3, (s, value, tool) => { done = value; reported = tool; });
 
             // The target gets a trailing backslash, which on Linux is part of the folder's name.

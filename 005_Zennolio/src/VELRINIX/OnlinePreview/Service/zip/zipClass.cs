@@ -7,7 +7,7 @@ namespace VELRINIX.OnlinePreview.Service.zip
 {
     /// <summary>
     /// Extracts every entry of a zip archive below one folder, then reports completion through the
-    /// callback.
+    /// callback; an archive that fails, or an entry that cannot be written, reports nothing.
     /// </summary>
     public class zipClass : IDecompress
     {
@@ -32,6 +32,7 @@ namespace VELRINIX.OnlinePreview.Service.zip
                 // The trailing backslash lets entry names be appended directly.
                 if (!decompressionPathName.EndsWith("\\")) decompressionPathName += "\\";
                 if (!Directory.Exists(decompressionPathName)) Directory.CreateDirectory(decompressionPathName);
+                bool written = true;
 
                 using (ZipInputStream s = new ZipInputStream(File.OpenRead(archivePathName)))
                 {
@@ -83,17 +84,16 @@ namespace VELRINIX.OnlinePreview.Service.zip
                             }
                             catch (Exception)
                             {
+                                written = false;
                             }
                         }
                     }
                 }
+                if (written) processCallBack.Invoke("", 100, tool);
             }
             catch (Exception)
             {
             }
-            // This runs after both catch blocks, so completion is reported with 100 even when
-            // extraction failed.
-            processCallBack.Invoke("", 100, tool);
         }
 
         /// <summary>

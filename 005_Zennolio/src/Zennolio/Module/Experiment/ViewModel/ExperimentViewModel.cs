@@ -330,7 +330,7 @@ namespace Zennolio.Module.Experiment.ViewModel
         {
             System.Drawing.Rectangle r = Screen.PrimaryScreen.Bounds;
             var p = ControlPoint;
-            var intHeight = p.Y + 15;
+            var intHeight = (int)(p.Y + 15);
 
             var imgTop = UCExperiment.FindName("imgTop") as Image;
             var imgBottom = UCExperiment.FindName("imgBottom") as Image;
@@ -383,14 +383,19 @@ namespace Zennolio.Module.Experiment.ViewModel
         public static BitmapSource ToBitmapSource(System.Drawing.Bitmap bmp)
         {
             BitmapSource result;
+            IntPtr hBitmap = IntPtr.Zero;
             try
             {
-                result = Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                hBitmap = bmp.GetHbitmap();
+                result = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             }
             catch
             {
                 result = null;
             }
+            // The GDI copy and the screenshot are freed once WPF holds the pixels.
+            DeleteObject(hBitmap);
+            bmp.Dispose();
             return result;
         }
 
@@ -1057,8 +1062,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn1 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     CZWLState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     CZWLState = 0;
@@ -1074,8 +1079,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn2 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     CZHXState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     CZHXState = 0;
@@ -1091,8 +1096,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn3 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     CZSWState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     CZSWState = 0;
@@ -1108,8 +1113,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn4 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     GZWLState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     GZWLState = 0;
@@ -1125,8 +1130,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn5 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     GZHXState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     GZHXState = 0;
@@ -1142,8 +1147,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn6 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     GZSWState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     GZSWState = 0;
@@ -1159,8 +1164,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn7 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     YEKXState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     YEKXState = 0;
@@ -1176,8 +1181,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn8 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     XXKXState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     XXKXState = 0;
@@ -1193,8 +1198,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn9 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     KNTState = 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     KNTState = 0;
@@ -1210,8 +1215,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn10 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     SZLJState= 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     SZLJState= 0;
@@ -1227,8 +1232,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                             {
                                 case 0:
                                     IsShowProcess_btn11 = Visibility.Visible;
-                                    DownAppCommand.Execute(value);
                                     JHRJState= 1;
+                                    DownAppCommand.Execute(value);
                                     break;
                                 case 1:
                                     JHRJState= 0;
