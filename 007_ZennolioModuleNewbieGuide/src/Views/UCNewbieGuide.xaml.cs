@@ -183,7 +183,8 @@ namespace Zennolio.Module.NewbieGuide.Views
                 // Step two is not grabbed from the screen. It loads the PNG of the first app tile
                 // that CalculationPoint(2) has just written, so that call has to stay before this
                 // load.
-                TwoImage = new BitmapImage(new Uri(System.Windows.Forms.Application.StartupPath + "\\NewbieGuide\\TwoImage.png"));
+                if (point1.width > 0)
+                    TwoImage = new BitmapImage(new Uri(System.Windows.Forms.Application.StartupPath + "\\NewbieGuide\\TwoImage.png"));
 
                 CustomPointModel point3 = CalculationPoint(3);
                 x = (int)point3.point.X; y = (int)point3.point.Y; w = point3.width; h = point3.height;
@@ -233,15 +234,20 @@ namespace Zennolio.Module.NewbieGuide.Views
         public static BitmapSource ToBitmapSource(Bitmap bmp)
         {
             BitmapSource result = null;
+            IntPtr hBitmap = IntPtr.Zero;
             try
             {
                 // Any failure, including a null bmp, yields null instead of an exception.
-                result = Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                hBitmap = bmp.GetHbitmap();
+                result = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             }
             catch
             {
                 result = null;
             }
+            // The GDI copy and the screenshot are freed once WPF holds the pixels.
+            DeleteObject(hBitmap);
+            bmp?.Dispose();
             return result;
         }
         #endregion
@@ -256,7 +262,7 @@ namespace Zennolio.Module.NewbieGuide.Views
         public CustomPointModel CalculationPoint(int i)
         {
             // Returned unchanged for any i other than 1 to 4, or when a lookup fails, so callers
-            // get a zero point and a zero size.
+            // get a zero point and a zero size. Points are on the screen, where CutMethod copies from.
             CustomPointModel point = new CustomPointModel();
             try
             {
@@ -268,7 +274,7 @@ namespace Zennolio.Module.NewbieGuide.Views
                             UserControl ucSetting = highestUCSetting.Content as UserControl;
                             Border topBorder = ucSetting.FindName("topBorder") as Border;
                             Window findWindow = Window.GetWindow(topBorder);
-                            Point pAppBorder2 = topBorder.TransformToAncestor(CurrentWindow).Transform(new Point(0, 0));
+                            Point pAppBorder2 = topBorder.PointToScreen(new Point(0, 0));
                             // Truncates to whole pixels, e.g. 12.7 becomes 12, because the capture
                             // works in ints.
                             Point pAppBorderPoint = new Point((int)pAppBorder2.X, ((int)pAppBorder2.Y));
@@ -306,7 +312,7 @@ namespace Zennolio.Module.NewbieGuide.Views
                                 Button btn = (Button)d2.FindName("button", p2);
                                 Window appwin = new Window();
                                 appwin = CurrentWindow;
-                                Point pAppBorder2 = btn.TransformToAncestor(appwin).Transform(new Point(0, 0));
+                                Point pAppBorder2 = btn.PointToScreen(new Point(0, 0));
                                 Point pAppBorderPoint = new Point((int)pAppBorder2.X, ((int)pAppBorder2.Y));
                                 CustomPointModel cpm = new CustomPointModel();
                                 cpm.point = pAppBorderPoint;
@@ -326,7 +332,7 @@ namespace Zennolio.Module.NewbieGuide.Views
                             ListBox listbox = ucApp.FindName("listbox") as ListBox;
                             FrameworkElement f1 = listbox.ItemContainerGenerator.ContainerFromItem(listbox.Items[0]) as FrameworkElement;
                             Window findWindow = Window.GetWindow(pagebd);
-                            Point pAppBorder2 = pagebd.TransformToAncestor(CurrentWindow).Transform(new Point(0, 0));
+                            Point pAppBorder2 = pagebd.PointToScreen(new Point(0, 0));
                             Point pAppBorderPoint = new Point((int)pAppBorder2.X, ((int)pAppBorder2.Y));
                             CustomPointModel cpm = new CustomPointModel();
                             cpm.point = pAppBorderPoint;
@@ -338,7 +344,7 @@ namespace Zennolio.Module.NewbieGuide.Views
                     case 4:
                         {
                             StackPanel StackPanelBottom = CurrentWindow.FindName("bottomStackPanel") as StackPanel;
-                            Point pAppBorder3 = StackPanelBottom.TransformToAncestor(CurrentWindow).Transform(new Point(0, 0));
+                            Point pAppBorder3 = StackPanelBottom.PointToScreen(new Point(0, 0));
                             // The bottom area is widened by 10 px on each side and trimmed by 10
                             // px at top and bottom. For example, a panel at (100, 500) sized
                             // 300×60 becomes (90, 510) sized 320×40. InitFour applies the same
@@ -431,8 +437,10 @@ namespace Zennolio.Module.NewbieGuide.Views
                             AppMessage.Clear();
                             PageMessage.Clear();
                             BottomMessage.Clear();
-                            // The back button starts hidden on each show.
+                            // Each show starts at step one: the back button hidden, the next one shown.
                             btnLast.Visibility = Visibility.Hidden;
+                            btnGuide.Visibility = Visibility.Visible;
+                            Cnt = 1;
                             SettingMessage.Append("1. 单击换肤,弹出系统预置的皮肤可供选择，支持自定义;\r\n");
                             SettingMessage.Append("2. 单击设置,弹出下拉菜单,共包含三项内容:\r\n");
                             SettingMessage.Append("   1). 注销,用于注销当前登录用户,也可用于其它用户的切换;\r\n");
@@ -556,9 +564,10 @@ namespace Zennolio.Module.NewbieGuide.Views
                 LayoutRoot.Children.Add(grid);
 
                 var HighestUCNewbieGuide = CurrentWindow.FindName("UCNewbieGuideRegion") as ContentControl;
-                // Showing the region is the last step, so if any lookup above fails the region
-                // keeps its previous visibility.
+                // Showing the region and the guide, hidden by an earlier Close, is the last step, so
+                // if any lookup above fails they keep their previous visibility.
                 HighestUCNewbieGuide.Visibility = System.Windows.Visibility.Visible;
+                this.Visibility = System.Windows.Visibility.Visible;
 
             }
             catch (Exception)
@@ -598,12 +607,13 @@ namespace Zennolio.Module.NewbieGuide.Views
                 // nothing, so the first save also works.
                 appsection.Settings.Remove(Key);
                 appsection.Settings.Add(Key, Value);
-                // Writes the executable's own config file. Any failure here is swallowed and the
-                // stored flag stays as it was.
+                // Writes the executable's own config file. On a failure the stored flag stays as it
+                // was, and the user is told.
                 configuration.Save(ConfigurationSaveMode.Minimal);
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                new Zennolio.Common.Custom.MessageAlert(0, "操作提示", "设置保存失败：" + exc.Message).ShowDialog();
             }
         }
         #endregion
@@ -853,6 +863,9 @@ namespace Zennolio.Module.NewbieGuide.Views
                 DataTemplate d1 = p.ContentTemplate;
                 ListBox listBoxApp = (ListBox)d1.FindName("listApp", p);
                 FrameworkElement f2 = listBoxApp.ItemContainerGenerator.ContainerFromItem(listBoxApp.Items[0]) as FrameworkElement;
+                // The first tile's container may not be generated yet: the step then shows no frame.
+                if (f2 == null)
+                    return;
                 ContentPresenter p2 = FindVisualChild<ContentPresenter>(f2);
                 DataTemplate d2 = p2.ContentTemplate;
                 Button btn = (Button)d2.FindName("button", p2);
