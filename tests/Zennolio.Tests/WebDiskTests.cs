@@ -103,6 +103,8 @@ namespace Zennolio.Tests
             WebDisk::Zennolio.Module.WebDisk.Custom.FileTransfer transfer = vm.DownLoad(vm.ListHQ_WebDiskFile.Single());
             Assert.Equal("a/readme.txt", File.ReadAllText(Path.Combine(folder, "readme.txt")));
             Assert.Same(transfer, vm.ListFileTransfer.First());
+            // A picture at an address comes back with its bytes alone.
+            Assert.Equal(File.ReadAllBytes(Path.Combine(Portal.Server.Root, "AppFiles", "1.png")), WebDisk::Zennolio.Module.WebDisk.Utils.Utils.BitmapToBytes(Portal.Address + "AppFiles/1.png"));
         }
     
         /// <summary>The tree as "name(children)" text, folders with their children.</summary>
@@ -121,14 +123,18 @@ namespace Zennolio.Tests
             string archive = Path.Combine(folder, "sample.zip");
             using (ZipArchive zip = ZipFile.Open(archive, ZipArchiveMode.Create))
             {
-                foreach (string name in new[] { "docs/", "docs/img/", "docs/img/a.txt", "docs/readme.txt", "top.txt" })
+                foreach (string name in new[] { "docs/", "docs/img/", "docs/img/a.txt", "docs/readme.txt", "top.txt", "docs/docs/", "docs/img/img" })
                 {
                     using (StreamWriter writer = new StreamWriter(zip.CreateEntry(name).Open()))
                         writer.Write(name.EndsWith("/") ? "" : new string('x', 5000));
                 }
             }
             var zipClass = new WebDisk::VELRINIX.OnlinePreview.Service.zip.zipClass();
-            Assert.Equal("docs(img(a.txt),readme.txt),top.txt", Tree(zipClass.List(archive)));
+            List<FileModel> list = zipClass.List(archive);
+            Assert.Equal("docs(img(a.txt,img),readme.txt,docs()),top.txt", Tree(list));
+            // A folder or file named as its parent folder keeps that parent as its path.
+            Assert.Equal("docs/", list[0].Children[2].Path);
+            Assert.Equal("docs/img/", list[0].Children[0].Children[1].Path);
 
             List<double> progress = new List<double>();
             string into = Path.Combine(folder, "out") + "\\";

@@ -109,7 +109,7 @@ namespace VELRINIX.OnlinePreview
                 WebRequest webRequest = WebRequest.Create(fileUrl);
                 webRequest.Timeout = 10000;
                 //获取WebResponse对象
-                WebResponse response = webRequest.GetResponse();
+                using WebResponse response = webRequest.GetResponse();
                 //判断文件是否找到
                 if (response != null)
                 {

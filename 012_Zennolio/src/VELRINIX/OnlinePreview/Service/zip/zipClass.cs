@@ -86,9 +86,9 @@ namespace VELRINIX.OnlinePreview.Service.zip
                                 var f = new FileModel();
                                 f.Name = z.Name.Substring(z.Name.LastIndexOf("/", z.Name.LastIndexOf("/") - 1) + 1).Replace("/", "");
                                 f.Type = "";
-                                // Strips the last segment to get the parent path: "a/b/" becomes
-                                // "a/".
-                                f.Path = z.Name.Replace(z.Name.Substring(z.Name.LastIndexOf("/", z.Name.LastIndexOf("/") - 1) + 1), "");
+                                // Cuts the last segment off to get the parent path: "a/b/" becomes
+                                // "a/", and "a/a/" too.
+                                f.Path = z.Name.Substring(0, z.Name.LastIndexOf("/", z.Name.LastIndexOf("/") - 1) + 1);
                                 f.IsDirectory = z.IsDirectory;
                                 f.Size = z.Size;
                                 f.Children = GetList(archivePathName, z.Name);
@@ -104,7 +104,7 @@ namespace VELRINIX.OnlinePreview.Service.zip
                                 f.Name = z.Name.Substring(z.Name.LastIndexOf("/") + 1);
                                 f.Type = Common.GetFileType(z.Name);
                                 // For "a/x.txt", the path becomes "a/".
-                                f.Path = z.Name.Replace(f.Name, "");
+                                f.Path = z.Name.Substring(0, z.Name.LastIndexOf("/") + 1);
                                 f.IsDirectory = z.IsDirectory;
                                 f.Size = z.Size;
                                 f.ID = Encrypt.MD5(f.Path + f.Name);

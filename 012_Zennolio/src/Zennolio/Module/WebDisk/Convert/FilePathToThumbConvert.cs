@@ -58,11 +58,11 @@ namespace Zennolio.Module.WebDisk.Convert
                 // Text after the last dot is taken as the extension. A name without a dot is used
                 // whole.
                 string extName = value.ToString().Split(new char[] { '.' }).Last<string>();
-                // This is a case-sensitive substring test on the joined list, so "pg" matches the
-                // image group through "jpg". The first group in list order wins.
-                if (ExtDataSource.Where<Ext>(a => a.Names.Contains(extName)).Count<Ext>() > 0)
+                // The extension must equal one of a group's names, in any case: "JPG" is an
+                // image, "pg" is not. The first group in list order wins.
+                if (ExtDataSource.Where<Ext>(a => a.Names.Split('、').Contains(extName, StringComparer.OrdinalIgnoreCase)).Count<Ext>() > 0)
                 {
-                    switch (ExtDataSource.Where<Ext>(a => a.Names.Contains(extName)).First<Ext>().Code)
+                    switch (ExtDataSource.Where<Ext>(a => a.Names.Split('、').Contains(extName, StringComparer.OrdinalIgnoreCase)).First<Ext>().Code)
                     {
                         case 2:
                             flag = true;
@@ -107,7 +107,7 @@ namespace Zennolio.Module.WebDisk.Convert
                             {
                                 image = new BitmapImage();
                                 image.BeginInit();
-                                image.CacheOption = BitmapCacheOption.Default;
+                                image.CacheOption = BitmapCacheOption.OnLoad;
                                 image.StreamSource = ms;
                                 image.EndInit();
                             }
@@ -134,8 +134,16 @@ namespace Zennolio.Module.WebDisk.Convert
             WebSerWebDiskSoapClient client = this.OpenClient();
             // Strips the fixed server prefix so the service receives a storage-relative path.
             // Paths without that prefix pass through unchanged.
-            result = client.GetFDFSByte(filePath.Replace("http://10.5.58.2:8080/group1/", ""));
-            client.Close();
+            try
+            {
+                result = client.GetFDFSByte(filePath.Replace("http://10.5.58.2:8080/group1/", ""));
+                client.Close();
+            }
+            catch (Exception)
+            {
+                client.Abort();
+                throw;
+            }
             return result;
         }
 

@@ -13,9 +13,8 @@ namespace Zennolio.Module.WebDisk.Convert
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             string picSize = string.Empty;
-            // The value is parsed through its text, so non-numeric input or values beyond int
-            // range throw.
-            picSize = FileSize(int.Parse(value.ToString()));
+            // The value is parsed through its text, so non-numeric input throws.
+            picSize = FileSize(long.Parse(value.ToString()));
             return picSize;
         }
 
@@ -31,7 +30,7 @@ namespace Zennolio.Module.WebDisk.Convert
         /// </summary>
         /// <param name="size">文件字节大小</param>
         /// <returns></returns>
-        public static string FileSize(int size)
+        public static string FileSize(long size)
         {
             // Zero or negative sizes show "-".
             string rFileSize = "-";
@@ -52,8 +51,7 @@ namespace Zennolio.Module.WebDisk.Convert
                 }
                 else if (size >= (1024 * 1000 * 1000))
                 {
-                    // The divisor is 1,024,000,000, and int tops out near 2.1e9, so at most "2 GB"
-                    // is shown.
+                    // The divisor is 1,024,000,000, so 3,000,000,000 bytes show "2 GB".
                     rFileSize = (size / (1024000 * 1000)).ToString() + " GB";
                 }
             }

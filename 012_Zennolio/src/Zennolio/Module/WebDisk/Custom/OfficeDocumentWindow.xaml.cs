@@ -81,9 +81,9 @@ namespace Zennolio.Module.WebDisk.Custom
                     documentViewer1.Visibility = Visibility.Visible;
                     XpsDocument xpsDoc;
                     string xpsName = string.Empty;
-                    // Every conversion writes the same file in the current directory, replacing
-                    // the last one.
-                    xpsName = Environment.CurrentDirectory + "\\temp.xps";
+                    // Each conversion writes a file of its own, which the viewer reads its pages
+                    // from until the window closes; then it is closed and deleted.
+                    xpsName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xps");
                     OfficeToXpsConversionResult result = OfficeToXps.ConvertToXps(fileName, ref xpsName);
                     // Any result other than OK leaves the viewer visible but empty.
                     switch (result.Result)
@@ -91,7 +91,7 @@ namespace Zennolio.Module.WebDisk.Custom
                         case ConversionResult.OK:
                             xpsDoc = new XpsDocument(xpsName, FileAccess.Read);
                             documentViewer1.Document = xpsDoc.GetFixedDocumentSequence();
-                            xpsDoc.Close();
+                            Closed += (s, e) => { xpsDoc.Close(); File.Delete(xpsName); };
                             break;
                         case ConversionResult.InvalidFilePath:
                             break;

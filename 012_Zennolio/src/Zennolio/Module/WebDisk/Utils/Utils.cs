@@ -232,8 +232,16 @@ namespace Zennolio.Module.WebDisk.Utils
             // The service takes the path relative to its storage group, so the fixed server prefix
             // is cut off. A path without that prefix is sent unchanged, and a null path throws
             // here.
-            result = client.GetFDFSByte(filePath.Replace("http://10.5.58.2:8080/group1/", ""));
-           client.Close();
+            try
+            {
+                result = client.GetFDFSByte(filePath.Replace("http://10.5.58.2:8080/group1/", ""));
+                client.Close();
+            }
+            catch (System.Exception)
+            {
+                client.Abort();
+                throw;
+            }
 
             return result;
         }
@@ -332,9 +340,9 @@ namespace Zennolio.Module.WebDisk.Utils
                 // Any failure, whether request, response or read, is swallowed and null is
                 // returned.
                 HttpWebRequest httpReq = WebRequest.Create(photourl) as HttpWebRequest;
-                HttpWebResponse HttpWResp = httpReq.GetResponse() as HttpWebResponse;
-                Stream stream1 = HttpWResp.GetResponseStream();
-                MemoryStream stream2 = new MemoryStream();
+                using HttpWebResponse HttpWResp = httpReq.GetResponse() as HttpWebResponse;
+                using Stream stream1 = HttpWResp.GetResponseStream();
+                using MemoryStream stream2 = new MemoryStream();
 
                 byte[] buffer = new byte[4096];
                 int bytesRead = 0;
@@ -344,7 +352,7 @@ namespace Zennolio.Module.WebDisk.Utils
                 {
                     stream2.Write(buffer, 0, bytesRead);
                 }
-                result = stream2.GetBuffer();
+                result = stream2.ToArray();
                 HttpWResp.Close();
                 stream2.Dispose();
                 stream1.Dispose();

@@ -216,6 +216,7 @@ namespace Zennolio.Module.WebDisk.ViewModel
             mysourceImage = Utils.Utils.GetFileTypeImage24(webFile.FileType);
             Mynode.BitmapImage = mysourceImage;
             Mynode.ID = "0";
+            FileCount = 0;
             //”节点”
             foreach (var item in lstFile)
             {

@@ -150,7 +150,7 @@ namespace Zennolio.Module.WebDisk.Views
 
         private void btnMin_Click(object sender, RoutedEventArgs e)
         {
-            Close();
+            WindowState = WindowState.Minimized;
         }
 
         private void btnMax_Click(object sender, RoutedEventArgs e)
