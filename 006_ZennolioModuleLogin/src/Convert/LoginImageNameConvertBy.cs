@@ -30,7 +30,9 @@ namespace Zennolio.Module.Login.Convert
         public byte[] StreamToBytes(Stream stream)
         {
             byte[] bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, bytes.Length);
+            // The whole stream from its start, however many reads that takes.
+            stream.Seek(0, SeekOrigin.Begin);
+            stream.ReadExactly(bytes, 0, bytes.Length);
 
             // 设置当前流的位置为流的开始 
             stream.Seek(0, SeekOrigin.Begin);

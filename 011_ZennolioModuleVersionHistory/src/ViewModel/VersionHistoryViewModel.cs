@@ -395,9 +395,8 @@ namespace Zennolio.Module.VersionHistory.ViewModel
         /// </summary>
         private void LoadDataSource()
         {
-            // The path comes from the process working directory, not the executable's folder. If
-            // the program is started with another working directory, the file is not found here.
-            String strPath = Environment.CurrentDirectory.ToString() + "\\" + "VersionHistory.xml";
+            // The file ships beside the program, whatever the working directory.
+            String strPath = AppDomain.CurrentDomain.BaseDirectory + "VersionHistory.xml";
             if (File.Exists(strPath))
             {
                 XMLread(strPath);
@@ -491,9 +490,8 @@ namespace Zennolio.Module.VersionHistory.ViewModel
             {
 
             }
-            // This drops only the last character, which comes from the line break that the final
-            // AppendLine added.
-            if (builder.Length > 0) builder.Remove(builder.Length - 1, 1);
+            // This drops the line break that the final AppendLine added.
+            if (builder.Length > 0) builder.Remove(builder.Length - Environment.NewLine.Length, Environment.NewLine.Length);
             return builder.ToString();
         }
 
