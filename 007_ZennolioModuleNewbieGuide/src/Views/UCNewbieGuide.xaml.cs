@@ -596,25 +596,13 @@ namespace Zennolio.Module.NewbieGuide.Views
                 return "";
             }
         }
+        /// <summary>
+        /// Saved to the exe's appSettings by the settings window's own method, which tells the user
+        /// when the file cannot be written.
+        /// </summary>
         public static void ChangeConfiguration(string Key, string Value)
         {
-            try
-            {
-                Configuration configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-                AppSettingsSection appsection = (AppSettingsSection)configuration.GetSection("appSettings");
-                // Remove comes before Add because Add on a key that already exists joins the new
-                // value to the old one with a comma. Removing a key that is not there does
-                // nothing, so the first save also works.
-                appsection.Settings.Remove(Key);
-                appsection.Settings.Add(Key, Value);
-                // Writes the executable's own config file. On a failure the stored flag stays as it
-                // was, and the user is told.
-                configuration.Save(ConfigurationSaveMode.Minimal);
-            }
-            catch (Exception exc)
-            {
-                new Zennolio.Common.Custom.MessageAlert(0, "操作提示", "设置保存失败：" + exc.Message).ShowDialog();
-            }
+            Zennolio.Common.Custom.SystemSetting.ChangeConfiguration(Key, Value);
         }
         #endregion
 
