@@ -1,5 +1,5 @@
 // Working replacement of agsXMPP (an XMPP client library that no registry serves): only the types
-// and members that 001's agsXMPPmethods calls, written from that use, speaking XMPP over TCP.
+// and members that agsXMPPmethods (src/agsXMPPMethods) calls, written from that use, speaking XMPP over TCP.
 // This file: the XML elements every stanza and extension is built of.
 using System;
 using System.Collections.Generic;
@@ -260,7 +260,7 @@ namespace agsXMPP.Xml.Dom
         }
     }
 
-    /// <summary>The typed element class for each (namespace, name) that 001 reads.</summary>
+    /// <summary>The typed element class for each (namespace, name) that agsXMPPmethods reads.</summary>
     public static class ElementFactory
     {
         private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();

@@ -146,7 +146,7 @@ namespace agsXMPP.protocol.iq.vcard
         }
     }
 
-    /// <summary>A vcard-temp vCard: the fields 001 saves and reads.</summary>
+    /// <summary>A vcard-temp vCard: the fields agsXMPPmethods saves and reads.</summary>
     public class Vcard : Element
     {
         public const string NS = "vcard-temp";

@@ -80,7 +80,7 @@ namespace agsXMPP.protocol.x.muc
 
         /// <summary>
         /// Enters the room under the nickname. A room this connection is already in (as the one
-        /// CreateReservedRoom made, which 001 joins again under its own name) keeps the nickname it
+        /// CreateReservedRoom made, which agsXMPPmethods joins again under its own name) keeps the nickname it
         /// was entered under: a nick change of its only occupant would end a new room.
         /// </summary>
         /// <param name="last">unused: the room's usual history is sent</param>
@@ -188,7 +188,7 @@ namespace agsXMPP
     using agsXMPP.protocol.x.data;
     using agsXMPP.protocol.x.muc;
 
-    /// <summary>The typed classes the reader makes for the names 001 reads.</summary>
+    /// <summary>The typed classes the reader makes for the names agsXMPPmethods reads.</summary>
     internal static class Protocol
     {
         internal static void Register()

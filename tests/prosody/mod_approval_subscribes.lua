@@ -1,4 +1,4 @@
--- Stand-in for the server rule that 001 relies on (it treats a contact as mutual once it has sent
+-- Stand-in for the server rule that agsXMPPmethods relies on (it treats a contact as mutual once it has sent
 -- its approval): an approval sent to a local contact who has not asked for one, which prosody
 -- would keep as a pre-approval (RFC 6121 3.4), subscribes that contact at once. So after an
 -- accepted contact request both sides see each other's presence.

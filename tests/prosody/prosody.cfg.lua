@@ -1,4 +1,4 @@
--- Prosody for the XMPP tests and the example (001): accounts on "localhost", registered in band,
+-- Prosody for the XMPP tests and the example (src/agsXMPPMethods): accounts on "localhost", registered in band,
 -- plain sign-in without TLS on 127.0.0.1:5222, rooms on conference.localhost, and the SOCKS5
 -- bytestream proxy as the component "127.0.0.1" on port 7777 (the proxy's JID is also its address).
 -- Rooms show members' real JIDs, so that an invitation comes from the inviter's own JID.
