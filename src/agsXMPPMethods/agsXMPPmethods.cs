@@ -86,8 +86,7 @@ public class agsXMPPmethods
 		{
 			int pid = Process.GetCurrentProcess().Id;
 			int tid = Thread.CurrentThread.ManagedThreadId;
-			string msg = message;
-			message = string.Format(CultureInfo.InvariantCulture, "{0} [pid:{1}] [tid:{2}] - {3}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture), pid, tid, msg);
+			message = string.Format(CultureInfo.InvariantCulture, "{0} [pid:{1}] [tid:{2}] - {3}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture), pid, tid, message);
 		}
 	}
 	public delegate void XMPPmethodsRostersCallBack(object sender, XMPPmethodsRostersCallBackArgs e);
@@ -156,9 +155,9 @@ public class agsXMPPmethods
 
 	private string m_FileName;
 
-	private JEP65Socket _proxySocks5Socket;
+	private JEP65Socket _receiveSocks5Socket;
 
-	private JEP65Socket _p2pSocks5Socket;
+	private JEP65Socket _sendSocks5Socket;
 
 	private long m_lFileLength;
 
@@ -472,10 +471,8 @@ public class agsXMPPmethods
 
 	private void InitParam()
 	{
-		WhiteBoardUser wbUser = _wbUser;
-		wbUser.Masters.Clear();
-		WhiteBoardUser wbUser2 = _wbUser;
-		wbUser2.Participants.Clear();
+		_wbUser.Masters.Clear();
+		_wbUser.Participants.Clear();
 		RosterDic.Clear();
 		ConferenceDic.Clear();
 		tempAvatarURL = string.Empty;
@@ -583,7 +580,7 @@ public class agsXMPPmethods
 			if (((item.Subscription == SubscriptionType.none) && (item.Ask == AskType.subscribe) && !RosterDic.ContainsKey(item.Jid.Bare)))
 			{
 				item.Name = (string.IsNullOrEmpty(item.Name) ? tempNickNameDic[item.Jid.Bare] : item.Name);
-				item.TextBase64 = 0.ToString();
+				item.TextBase64 = ((int)UserStatusType.Offline).ToString();
 				RosterDic.Add(item.Jid.Bare, item);
 			}
 			else if ((item.Subscription == SubscriptionType.to))
@@ -616,7 +613,7 @@ public class agsXMPPmethods
 			};
 			if (((item.Subscription != SubscriptionType.remove) && !RosterDic.ContainsKey(item.Jid.Bare)))
 			{
-				item.TextBase64 = 0.ToString();
+				item.TextBase64 = ((int)UserStatusType.Offline).ToString();
 				if ((item.Subscription == SubscriptionType.to))
 				{
 					item.Ask = AskType.NONE;
@@ -629,9 +626,9 @@ public class agsXMPPmethods
 				roster.IsRemove = true;
 				if (RosterDic.ContainsKey(item.Jid.Bare))
 				{
-					bool _needSendLoginOut = ((RosterDic[item.Jid.Bare].Subscription == SubscriptionType.none) && (RosterDic[item.Jid.Bare].Ask == AskType.subscribe));
+					bool wasPendingRequest = ((RosterDic[item.Jid.Bare].Subscription == SubscriptionType.none) && (RosterDic[item.Jid.Bare].Ask == AskType.subscribe));
 					RosterDic.Remove(item.Jid.Bare);
-					if (_needSendLoginOut)
+					if (wasPendingRequest)
 					{
 						return;
 					}
@@ -853,20 +850,18 @@ public class agsXMPPmethods
 				{
 					LoginFrom = pres.From.Resource
 				};
-				Jid jid = pres.From;
-				jid.Resource = pres.From.Resource;
-				RosterDic[pres.From.Bare].Jid = jid;
+				RosterDic[pres.From.Bare].Jid = pres.From;
 				if ((pres.Type == PresenceType.unavailable))
 				{
 					roster.UserType = UserStatusType.Offline;
-					RosterDic[pres.From.Bare].TextBase64 = 0.ToString();
+					RosterDic[pres.From.Bare].TextBase64 = ((int)UserStatusType.Offline).ToString();
 				}
 				else
 				{
 					if (((pres.Type == PresenceType.available && pres.Show == ShowType.NONE)))
 					{
 						roster.UserType = UserStatusType.Online;
-						RosterDic[pres.From.Bare].TextBase64 = 1.ToString();
+						RosterDic[pres.From.Bare].TextBase64 = ((int)UserStatusType.Online).ToString();
 					}
 					else
 					{
@@ -874,19 +869,19 @@ public class agsXMPPmethods
 						{
 							case ShowType.away:
 								roster.UserType = UserStatusType.Away;
-								RosterDic[pres.From.Bare].TextBase64 = 2.ToString();
+								RosterDic[pres.From.Bare].TextBase64 = ((int)UserStatusType.Away).ToString();
 								break;
 							case ShowType.xa:
 								roster.UserType = UserStatusType.XA;
-								RosterDic[pres.From.Bare].TextBase64 = 3.ToString();
+								RosterDic[pres.From.Bare].TextBase64 = ((int)UserStatusType.XA).ToString();
 								break;
 							case ShowType.chat:
 								roster.UserType = UserStatusType.Chat;
-								RosterDic[pres.From.Bare].TextBase64 = 4.ToString();
+								RosterDic[pres.From.Bare].TextBase64 = ((int)UserStatusType.Chat).ToString();
 								break;
 							case ShowType.dnd:
 								roster.UserType = UserStatusType.DND;
-								RosterDic[pres.From.Bare].TextBase64 = 5.ToString();
+								RosterDic[pres.From.Bare].TextBase64 = ((int)UserStatusType.DND).ToString();
 								break;
 						}
 					}
@@ -956,7 +951,7 @@ public class agsXMPPmethods
 
 	private void OnAccountResult(object sender, IQ iq, object data)
 	{
-		if ((null != iq.Error && (int)iq.Error.Code != 409))
+		if ((null != iq.Error && iq.Error.Code != ErrorCode.Conflict))
 		{
 			if ((null != _ErrorCallBack))
 			{
@@ -1285,20 +1280,16 @@ public class agsXMPPmethods
 						};
 						if ((msg.TextBase64 == "Cannot"))
 						{
-							WhiteBoardUser wbUser = _wbUser;
-							wbUser.Masters.Clear();
-							WhiteBoardUser wbUser2 = _wbUser;
-							wbUser2.Participants.Clear();
+							_wbUser.Masters.Clear();
+							_wbUser.Participants.Clear();
 							_wbUser.Type = WhiteBoardUser.ProgressType.None;
 							appObj.Deal = true;
 							appObj.Reply = WhiteboardType.Cannot;
 						}
 						else if (msg.TextBase64 == "Dismiss")
 						{
-							WhiteBoardUser wbUser3 = _wbUser;
-							wbUser3.Masters.Clear();
-							WhiteBoardUser wbUser4 = _wbUser;
-							wbUser4.Participants.Clear();
+							_wbUser.Masters.Clear();
+							_wbUser.Participants.Clear();
 							_wbUser.Type = WhiteBoardUser.ProgressType.None;
 							appObj.Deal = true;
 							appObj.Reply = WhiteboardType.Dismiss;
@@ -1353,17 +1344,15 @@ public class agsXMPPmethods
 							if ((_wbUser.Type == WhiteBoardUser.ProgressType.Sharing))
 							{
 								UpdateWhiteBoardUserlist();
-								UpdateWhiteBoardLocalUsersForearch();
+								UpdateWhiteBoardLocalUsers();
 								return;
 							}
 							_wbUser.Type = WhiteBoardUser.ProgressType.Sharing;
 						}
 						else if ((msg.TextBase64 == "Refuse" && _wbUser.Type == WhiteBoardUser.ProgressType.Asking))
 						{
-							WhiteBoardUser wbUser5 = _wbUser;
-							wbUser5.Masters.Clear();
-							WhiteBoardUser wbUser6 = _wbUser;
-							wbUser6.Participants.Clear();
+							_wbUser.Masters.Clear();
+							_wbUser.Participants.Clear();
 							_wbUser.Type = WhiteBoardUser.ProgressType.None;
 							appObj.Deal = true;
 							appObj.Reply = WhiteboardType.Refuse;
@@ -1372,10 +1361,8 @@ public class agsXMPPmethods
 						{
 							if ((msg.TextBase64 == "Close" && (_wbUser.Participants.Count == 1 || (_wbUser.Participants.Count > 1 && _wbUser.Masters.ContainsKey(_applyJid.Bare)))))
 							{
-								WhiteBoardUser wbUser7 = _wbUser;
-								wbUser7.Masters.Clear();
-								WhiteBoardUser wbUser8 = _wbUser;
-								wbUser8.Participants.Clear();
+								_wbUser.Masters.Clear();
+								_wbUser.Participants.Clear();
 								_wbUser.Type = WhiteBoardUser.ProgressType.None;
 								appObj.Deal = true;
 								appObj.Reply = WhiteboardType.Close;
@@ -1397,15 +1384,13 @@ public class agsXMPPmethods
 									_wbUser.Participants.Remove(_applyJid.Bare);
 								}
 								UpdateWhiteBoardUserlist();
-								UpdateWhiteBoardLocalUsersForearch();
+								UpdateWhiteBoardLocalUsers();
 								return;
 							}
 							if (((msg.TextBase64.IndexOf("@users:", StringComparison.Ordinal) == 0) && (_wbUser.Type == WhiteBoardUser.ProgressType.Sharing)))
 							{
-								WhiteBoardUser wbUser9 = _wbUser;
-								wbUser9.Masters.Clear();
-								WhiteBoardUser wbUser10 = _wbUser;
-								wbUser10.Participants.Clear();
+								_wbUser.Masters.Clear();
+								_wbUser.Participants.Clear();
 								string[] infos = msg.TextBase64.Split(':')[1].Split(';');
 								Jid j = new Jid(infos[0]);
 								_wbUser.Masters.Add(j.Bare, j);
@@ -1414,7 +1399,7 @@ public class agsXMPPmethods
 									Jid jid = new Jid(infos[i]);
 									_wbUser.Participants.Add(jid.Bare, jid);
 								}
-								UpdateWhiteBoardLocalUsersForearch();
+								UpdateWhiteBoardLocalUsers();
 								return;
 							}
 							if ((msg.TextBase64.IndexOf("RIGHT_", StringComparison.Ordinal) == 0))
@@ -1444,7 +1429,7 @@ public class agsXMPPmethods
 						}
 						if (msg.TextBase64 == "Accept" && _wbUser.Type == WhiteBoardUser.ProgressType.Sharing && _wbUser.Masters.FirstOrDefault().Value.Bare == _jid.Bare)
 						{
-							UpdateWhiteBoardLocalUsersForearch();
+							UpdateWhiteBoardLocalUsers();
 						}
 					}
 					else
@@ -1463,7 +1448,7 @@ public class agsXMPPmethods
 						};
 						if ((msg.XDelay != null))
 						{
-							received.ReturnTime = new DateTime?(msg.XDelay.Stamp);
+							received.ReturnTime = msg.XDelay.Stamp;
 						}
 						_MessageReceiveCallBack(this, received);
 					}
@@ -1722,7 +1707,7 @@ public class agsXMPPmethods
 					});
 				}
 			}
-			UpdateWhiteBoardLocalUsersForearch();
+			UpdateWhiteBoardLocalUsers();
 		}
 		catch (Exception exc)
 		{
@@ -1777,7 +1762,7 @@ public class agsXMPPmethods
 			_wbUser.Type = WhiteBoardUser.ProgressType.None;
 			if ((!isClose))
 			{
-				UpdateWhiteBoardLocalUsersForearch();
+				UpdateWhiteBoardLocalUsers();
 			}
 		}
 		catch (Exception exc)
@@ -1805,7 +1790,7 @@ public class agsXMPPmethods
 				break;
 			}
 			UpdateWhiteBoardUserlist();
-			UpdateWhiteBoardLocalUsersForearch();
+			UpdateWhiteBoardLocalUsers();
 		}
 		catch (Exception exc)
 		{
@@ -1838,7 +1823,7 @@ public class agsXMPPmethods
 		}
 	}
 
-	private void UpdateWhiteBoardLocalUsersForearch()
+	private void UpdateWhiteBoardLocalUsers()
 	{
 		try
 		{
@@ -1921,19 +1906,19 @@ public class agsXMPPmethods
 
 	public bool EqualsUserStatus(string username, UserStatusType type)
 	{
-		bool rome = false;
+		bool isEqual = false;
 		try
 		{
 			if ((RosterDic.ContainsKey(username) && Convert.ToInt32(RosterDic[username].TextBase64) == (int)type))
 			{
-				rome = true;
+				isEqual = true;
 			}
 		}
 		catch (Exception exc)
 		{
 			Logger.LogMessage((exc.Message + "||" + exc.StackTrace));
 		}
-		return rome;
+		return isEqual;
 	}
 
 	public void SendFile(string filepath, string toName)
@@ -2031,9 +2016,9 @@ public class agsXMPPmethods
 						}
 						else
 						{
-							switch ((int)error.Code)
+							switch (error.Code)
 							{
-								case 403:
+								case ErrorCode.Forbidden:
 									if ((null != _FileProgressCallBack))
 									{
 										_FileProgressCallBack(this, new XMPPmethodsProgressCallBackArgs
@@ -2078,15 +2063,15 @@ public class agsXMPPmethods
 			string hostName = Dns.GetHostName();
 			IPHostEntry localhost = Dns.Resolve(hostName);
 			bytestream.Query.AddStreamHost(new Jid(PROXY), PROXY, 7777);
-			_p2pSocks5Socket = new JEP65Socket
+			_sendSocks5Socket = new JEP65Socket
 			{
 				Initiator = _xmppCon.MyJID,
 				Target = m_To, 
 				SID = m_Sid
 			};
-			_p2pSocks5Socket.OnConnect += new ObjectHandler(_socket_OnConnect);
-			_p2pSocks5Socket.OnDisconnect += new ObjectHandler(_socket_OnDisconnect);
-			_p2pSocks5Socket.Listen(1000);
+			_sendSocks5Socket.OnConnect += new ObjectHandler(_socket_OnConnect);
+			_sendSocks5Socket.OnDisconnect += new ObjectHandler(_socket_OnDisconnect);
+			_sendSocks5Socket.Listen(1000);
 			_xmppCon.IqGrabber.SendIq(bytestream, new IqCB(SendStreamHostsResult), null);
 		}
 		catch (Exception exc)
@@ -2121,7 +2106,7 @@ public class agsXMPPmethods
 					{
 						return;
 					}
-					_p2pSocks5Socket = new JEP65Socket
+					_sendSocks5Socket = new JEP65Socket
 					{
 						Address = PROXY,
 						Port = 7777, 
@@ -2130,8 +2115,8 @@ public class agsXMPPmethods
 						SID = m_Sid, 
 						ConnectTimeout = 5000L
 					};
-					_p2pSocks5Socket.SyncConnect();
-					if (_p2pSocks5Socket.Connected)
+					_sendSocks5Socket.SyncConnect();
+					if (_sendSocks5Socket.Connected)
 						ActivateBytestream(new Jid(PROXY));
 				}
 			}
@@ -2175,8 +2160,8 @@ public class agsXMPPmethods
 			}
 			else
 			{
-				if (_p2pSocks5Socket.Socket.Connected)
-					_p2pSocks5Socket.Socket.EndSend(ar);
+				if (_sendSocks5Socket.Socket.Connected)
+					_sendSocks5Socket.Socket.EndSend(ar);
 				fileStream = (ar.AsyncState as FileStream);
 				if (((DateTime.Now - m_lastProgressUpdate).Seconds >= 1))
 				{
@@ -2187,14 +2172,14 @@ public class agsXMPPmethods
 			m_bytesTransmitted += iRead;
 			if (iRead > 0)
 			{
-				_p2pSocks5Socket.Socket.BeginSend(temp, 0, iRead, SocketFlags.None, new AsyncCallback(SendFile), fileStream);
+				_sendSocks5Socket.Socket.BeginSend(temp, 0, iRead, SocketFlags.None, new AsyncCallback(SendFile), fileStream);
 				return;
 			}
 			UpdateProgress();
 			fileStream.Close();
 			fileStream.Dispose();
-			if ((_p2pSocks5Socket != null) && _p2pSocks5Socket.Connected)
-				_p2pSocks5Socket.Disconnect();
+			if ((_sendSocks5Socket != null) && _sendSocks5Socket.Connected)
+				_sendSocks5Socket.Disconnect();
 			m_bytesTransmitted = 0;
 		}
 		catch (Exception exc)
@@ -2303,22 +2288,14 @@ public class agsXMPPmethods
 			}
 			if ((null != iq.Query) && iq.Query.GetType() == typeof(ByteStream))
 			{
-				ThreadStart starter = null;
+				ByteStream bs = iq.Query as ByteStream;
+				if ((null != bs) && bs.Sid == m_Sid)
 				{
-					ByteStream bs = iq.Query as ByteStream;
-					if ((null != bs) && bs.Sid == m_Sid)
+					Thread thread = new Thread(() => HandleStreamHost(bs, iq))
 					{
-						if (starter == null)
-							starter = delegate
-							{
-								HandleStreamHost(bs, iq);
-							};
-						Thread thread = new Thread(starter)
-						{
-							Name = "LoopStreamHosts"
-						};
-						thread.Start();
-					}
+						Name = "LoopStreamHosts"
+					};
+					thread.Start();
 				}
 			}
 			if ((null != iq.Error && null != iq.From && iq.From.Server.IndexOf("conference", StringComparison.Ordinal) != 0))
@@ -2347,21 +2324,21 @@ public class agsXMPPmethods
 			{
 				return;
 			}
-			_proxySocks5Socket = new JEP65Socket();
-			_proxySocks5Socket.OnConnect += new ObjectHandler(m_s5Sock_OnConnect);
-			_proxySocks5Socket.OnReceive += new BaseSocket.OnSocketDataHandler(m_s5Sock_OnReceive);
-			_proxySocks5Socket.OnDisconnect += new ObjectHandler(m_s5Sock_OnDisconnect);
+			_receiveSocks5Socket = new JEP65Socket();
+			_receiveSocks5Socket.OnConnect += new ObjectHandler(receiveSocket_OnConnect);
+			_receiveSocks5Socket.OnReceive += new BaseSocket.OnSocketDataHandler(receiveSocket_OnReceive);
+			_receiveSocks5Socket.OnDisconnect += new ObjectHandler(receiveSocket_OnDisconnect);
 			StreamHost[] hosts = bs.GetStreamHosts();
 			foreach (StreamHost sh in hosts.Where((StreamHost sHost) => (null != sHost.Host)))
 			{
-				_proxySocks5Socket.Address = sh.Host;
-				_proxySocks5Socket.Port = sh.Port;
-				_proxySocks5Socket.Target = _xmppCon.MyJID;
-				_proxySocks5Socket.Initiator = m_From;
-				_proxySocks5Socket.SID = m_Sid;
-				_proxySocks5Socket.ConnectTimeout = 5000L;
-				_proxySocks5Socket.SyncConnect();
-				if ((_proxySocks5Socket.Connected))
+				_receiveSocks5Socket.Address = sh.Host;
+				_receiveSocks5Socket.Port = sh.Port;
+				_receiveSocks5Socket.Target = _xmppCon.MyJID;
+				_receiveSocks5Socket.Initiator = m_From;
+				_receiveSocks5Socket.SID = m_Sid;
+				_receiveSocks5Socket.ConnectTimeout = 5000L;
+				_receiveSocks5Socket.SyncConnect();
+				if ((_receiveSocks5Socket.Connected))
 				{
 					SendStreamHostUsedResponse(sh, iq);
 					break;
@@ -2384,7 +2361,7 @@ public class agsXMPPmethods
 		_xmppCon.Send(result);
 	}
 
-	private void m_s5Sock_OnConnect(object sender)
+	private void receiveSocket_OnConnect(object sender)
 	{
 		try
 		{
@@ -2414,7 +2391,7 @@ public class agsXMPPmethods
 		}
 	}
 
-	private void m_s5Sock_OnReceive(object sender, byte[] data, int count)
+	private void receiveSocket_OnReceive(object sender, byte[] data, int count)
 	{
 		try
 		{
@@ -2431,7 +2408,7 @@ public class agsXMPPmethods
 		}
 	}
 
-	private void m_s5Sock_OnDisconnect(object sender)
+	private void receiveSocket_OnDisconnect(object sender)
 	{
 		try
 		{
@@ -2453,7 +2430,7 @@ public class agsXMPPmethods
 						ErrorStr = "Cancel"
 					});
 				}
-				Logger.LogMessage((string)("<<<接收<<<文件：" + file.Name + "，来自：" + m_From.Bare + "<失败><原因：连接中断>"));
+				Logger.LogMessage(("<<<接收<<<文件：" + file.Name + "，来自：" + m_From.Bare + "<失败><原因：连接中断>"));
 			}
 		}
 		catch (Exception exc)
@@ -2492,7 +2469,7 @@ public class agsXMPPmethods
 	private void UpdateProgress()
 	{
 		m_lastProgressUpdate = DateTime.Now;
-		double percent = ((double)m_bytesTransmitted / (double)m_lFileLength) * 100;
+		double percent = ((double)m_bytesTransmitted / m_lFileLength) * 100;
 		if ((null != _FileProgressCallBack))
 		{
 			_FileProgressCallBack(this, new XMPPmethodsProgressCallBackArgs
@@ -2573,7 +2550,7 @@ public class agsXMPPmethods
 	{
 		try
 		{
-			if ((((null != iq.Error) && iq.Error.Code.ToString() == "BadRequest") || (null == iq.Error)) && (null != _ConferenceCreateCallBack))
+			if ((((null != iq.Error) && iq.Error.Code == ErrorCode.BadRequest) || (null == iq.Error)) && (null != _ConferenceCreateCallBack))
 			{
 				_ConferenceCreateCallBack(this, new XMPPmethodsStringCallBackArgs
 				{
@@ -2613,7 +2590,7 @@ public class agsXMPPmethods
 	{
 		try
 		{
-			OwnerIq cprIq = new OwnerIq(IqType.set, new Jid(obj.JidName));
+			OwnerIq ownerIq = new OwnerIq(IqType.set, new Jid(obj.JidName));
 			agsXMPP.protocol.x.data.Data xData = new agsXMPP.protocol.x.data.Data(XDataFormType.submit);
 			Field formType = new Field(FieldType.Hidden) { Var = "FORM_TYPE" };
 			formType.AddValue("http://jabber.org/protocol/muc#roomconfig");
@@ -2653,8 +2630,8 @@ public class agsXMPPmethods
 			};
 			field.AddValue("1");
 			xData.AddField(field);
-			cprIq.Query.AddChild(xData);
-			_xmppCon.IqGrabber.SendIq(cprIq, new IqCB(SetConfigurationCell), null);
+			ownerIq.Query.AddChild(xData);
+			_xmppCon.IqGrabber.SendIq(ownerIq, new IqCB(SetConfigurationResult), null);
 		}
 		catch (Exception exc)
 		{
@@ -2662,7 +2639,7 @@ public class agsXMPPmethods
 		}
 	}
 
-	private void SetConfigurationCell(object sender, IQ iq, object data)
+	private void SetConfigurationResult(object sender, IQ iq, object data)
 	{
 		if ((null == iq.Error && _ConferenceSetCallBack != null))
 		{
@@ -2711,7 +2688,7 @@ public class agsXMPPmethods
 				{
 					if ((null != _ConferenceMessageReceiveCallBack))
 					{
-						XMPPmethodsStringCallBackArgs resulte = new XMPPmethodsStringCallBackArgs
+						XMPPmethodsStringCallBackArgs received = new XMPPmethodsStringCallBackArgs
 						{
 							Result = true,
 							ErrorString = string.Empty,
@@ -2721,9 +2698,9 @@ public class agsXMPPmethods
 						};
 						if ((msg.XDelay != null))
 						{
-							resulte.ReturnTime = new DateTime?(msg.XDelay.Stamp);
+							received.ReturnTime = msg.XDelay.Stamp;
 						}
-						_ConferenceMessageReceiveCallBack(this, resulte);
+						_ConferenceMessageReceiveCallBack(this, received);
 					}
 				}
 				else if ((null != _ConferenceMessageReceiveCallBack))
