@@ -39,11 +39,11 @@ namespace Zennolio.Module.AutoUpdate
             {
                 // Registration is queued on the dispatcher, so it runs after Initialize has
                 // returned.
-                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(Func));
+                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(RegisterView));
             }
         }
 
-        public void Func()
+        public void RegisterView()
         {
             //注册视图
             regionManager.RegisterViewWithRegion("Zennolio.Module.AutoUpdate", typeof(UCAutoUpdate));

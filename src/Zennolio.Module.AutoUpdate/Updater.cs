@@ -25,7 +25,7 @@ namespace Zennolio.Module.AutoUpdate
         public delegate void DeleAlert();
         public bool UpdateFinished = false;
         /// <summary>
-        /// Single tone Updater
+        /// Singleton Updater
         /// </summary>
         private static Updater _instance;
         
@@ -64,25 +64,20 @@ namespace Zennolio.Module.AutoUpdate
         /// <param name="xmlFilePath"></param>
         public static void CreateXML(string xmlFilePath)
         {
-            StringBuilder sb = new StringBuilder();
-            sb.Append("Zennolio.exe");
-
-            string version = Updater.CurrVersion;
             UpdateListInfo ule = new UpdateListInfo();
-            ule.MainAppVersion = version;
+            ule.MainAppVersion = Updater.CurrVersion;
 
             ule.UpdateFilesPath = Updater.UpdatePath;
             ule.UpdatedDescription = "初始版本";
             ule.ListFileInfo = new List<FileInfo>();
             ule.ListFileInfo.Add(new FileInfo()
             {
-                FileName = sb.ToString()
+                FileName = "Zennolio.exe"
             });
 
 
-            FileStream fs = null;
             XmlSerializer xs = new XmlSerializer(typeof(UpdateListInfo));
-            fs = new FileStream(xmlFilePath, FileMode.Create, FileAccess.Write);
+            FileStream fs = new FileStream(xmlFilePath, FileMode.Create, FileAccess.Write);
             xs.Serialize(fs, ule);
             fs.Close();
         }
@@ -106,8 +101,8 @@ namespace Zennolio.Module.AutoUpdate
                 }
 
                 string xmlPath = UpdatePath + "/update.xml";
-                WebClient clien = new WebClient();
-                clien.DownloadDataCompleted += delegate(object x, DownloadDataCompletedEventArgs y)
+                WebClient client = new WebClient();
+                client.DownloadDataCompleted += delegate(object x, DownloadDataCompletedEventArgs y)
                 {
                     try
                     {
@@ -115,8 +110,7 @@ namespace Zennolio.Module.AutoUpdate
 
                         XmlSerializer xml = new XmlSerializer(typeof(UpdateListInfo));
                         using StreamReader reader = new StreamReader(ms);
-                        UpdateListInfo serverXML = new UpdateListInfo();
-                        serverXML = xml.Deserialize(reader) as UpdateListInfo;
+                        UpdateListInfo serverXML = xml.Deserialize(reader) as UpdateListInfo;
                         Updater.serverXMLObj = new UpdateListInfo();
                         Updater.serverXMLObj.MainAppVersion =  serverXML.MainAppVersion;
                         Updater.serverXMLObj.UpdateFilesPath = serverXML.UpdateFilesPath;
@@ -156,7 +150,7 @@ namespace Zennolio.Module.AutoUpdate
                     }
                 };
 
-                clien.DownloadDataAsync(new Uri(xmlPath));
+                client.DownloadDataAsync(new Uri(xmlPath));
 
 
             }));
@@ -188,10 +182,9 @@ namespace Zennolio.Module.AutoUpdate
 
                 foreach (FileInfo item in serverXML.ListFileInfo)
                 {
-                    FileInfo fi = new FileInfo();
                     if (clientXML.ListFileInfo.Where(a => a.FileName == item.FileName).Count() > 0)
                     {
-                        fi = clientXML.ListFileInfo.Where(a => a.FileName == item.FileName).First();
+                        FileInfo fi = clientXML.ListFileInfo.Where(a => a.FileName == item.FileName).First();
                         if (fi.FileVersion != item.FileVersion)
                         {
                             lstFileInfo.Add(item);
@@ -216,18 +209,16 @@ namespace Zennolio.Module.AutoUpdate
         {
             string xmlPath = UpdatePath + "/update.xml";
 
-            WebClient clien = new WebClient();
-            clien.DownloadDataCompleted += delegate(object x, DownloadDataCompletedEventArgs y)
+            WebClient client = new WebClient();
+            client.DownloadDataCompleted += delegate(object x, DownloadDataCompletedEventArgs y)
                 {
                     try
                     {
                         MemoryStream ms = new MemoryStream(y.Result);
 
                         XmlSerializer xs = new XmlSerializer(typeof(UpdateListInfo));
-                        StreamReader reader = null;
-                        reader = new StreamReader(ms);
-                        UpdateListInfo uli = new UpdateListInfo();
-                        uli = xs.Deserialize(reader) as UpdateListInfo;
+                        StreamReader reader = new StreamReader(ms);
+                        UpdateListInfo uli = xs.Deserialize(reader) as UpdateListInfo;
 
                         MessageBox.Show(uli.ListFileInfo.Count.ToString());
 
@@ -240,7 +231,7 @@ namespace Zennolio.Module.AutoUpdate
                     }
                 };
 
-            clien.DownloadDataAsync(new Uri(xmlPath));
+            client.DownloadDataAsync(new Uri(xmlPath));
         }
 
 
@@ -470,9 +461,8 @@ namespace Zennolio.Module.AutoUpdate
 
             try
             {
-                FileStream fs = null;
                 XmlSerializer xs = new XmlSerializer(typeof(UpdateListInfo));
-                fs = new FileStream(xmlFilePath, FileMode.Create, FileAccess.Write);
+                FileStream fs = new FileStream(xmlFilePath, FileMode.Create, FileAccess.Write);
                 xs.Serialize(fs, uli);
 
                 fs.Dispose();

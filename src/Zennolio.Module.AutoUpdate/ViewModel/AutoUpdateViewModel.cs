@@ -44,7 +44,7 @@ namespace Zennolio.Module.AutoUpdate.ViewModel
             // Only state 0 lets the menu check run; any other state drops the request silently.
             if (NetworkState == 0)//网络状态畅通
             {
-                CUpdateCommand.Execute(objParam);
+                CheckUpdateCommand.Execute(objParam);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Zennolio.Module.AutoUpdate.ViewModel
         }
 
 
-        public ICommand CUpdateCommand
+        public ICommand CheckUpdateCommand
         {
             get
             {
