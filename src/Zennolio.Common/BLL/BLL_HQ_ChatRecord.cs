@@ -232,9 +232,9 @@ namespace Zennolio.Common.BLL
                 StringBuilder getSql = new StringBuilder();
                 // yyyy-MM-dd matches the date part of the stored SendTime text, so every row from
                 // that day is found and the time of day in the argument is ignored.
-                string time1 = time.ToString("yyyy-MM-dd");
+                string day = time.ToString("yyyy-MM-dd");
                 getSql.Append(string.Format("select * from (select * from ChatRecord WHERE ((UserName = '{0}' and FriendName = '{1}') || (UserName = '{2}' and FriendName = '{3}'))"
-                     + " and SendTime like('%{4}%')) order by id limit '{5}' offset '{6}'", SqlText(userName), SqlText(friendName), SqlText(friendName), SqlText(userName), time1, pageCount, pageCount * (pageIndex - 1)));
+                     + " and SendTime like('%{4}%')) order by id limit '{5}' offset '{6}'", SqlText(userName), SqlText(friendName), SqlText(friendName), SqlText(userName), day, pageCount, pageCount * (pageIndex - 1)));
                 using SQLiteDataReader rd = SqLiteDbHelper.ExecuteReader(getSql.ToString());
                 while (rd.Read())
                 {
@@ -252,7 +252,7 @@ namespace Zennolio.Common.BLL
 
                 StringBuilder sqlCount = new StringBuilder();
                 sqlCount.Append(string.Format("select count(*) from ChatRecord WHERE ((UserName = '{0}' and FriendName = '{1}') || (UserName = '{1}' and FriendName = '{0}')) and SendTime like('%{2}%')",
-                    SqlText(userName), SqlText(friendName), time1));
+                    SqlText(userName), SqlText(friendName), day));
                 Object obj = SqLiteDbHelper.GetSingle(sqlCount.ToString());
                 pageTotal = Convert.ToInt32(obj);
 

@@ -167,7 +167,7 @@ namespace Zennolio.Common.BLL
                         // past the kept N. With N = 3 and 5 rows, only the 4th newest is removed,
                         // so one call removes at most one row.
                         strSql.Append("delete from Recently_HQ_User where id in(select id from Recently_HQ_User where UserName = '" + EscapeSql(info.UserName) + "' order by sendtime desc limit " + RecentlyUserCount + ",1)");
-                        int n = Convert.ToInt32(SqLiteDbHelper.GetSingle(strSql.ToString()));
+                        SqLiteDbHelper.GetSingle(strSql.ToString());
                     }
                 });
                 task.Start();

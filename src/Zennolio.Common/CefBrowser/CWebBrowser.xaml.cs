@@ -184,9 +184,9 @@ namespace Zennolio.Common.CefBrowser
                     webloading.Activate();
                 }
                 // CEF starts once per process, before any cookie is set.
-                CefSettings cefsetings = new CefSettings();
+                CefSettings cefSettings = new CefSettings();
                 if (!Cef.IsInitialized)
-                    Cef.Initialize(cefsetings, true, false);
+                    Cef.Initialize(cefSettings, true, false);
                 if (ObsCookieCollection != null && ObsCookieCollection.Count > 0)
                 {
                     // Only the first two cookies in the collection are copied, each for the target

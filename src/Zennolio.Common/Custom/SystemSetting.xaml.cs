@@ -105,15 +105,13 @@ namespace Zennolio.Common.Custom
             // The pair is set as opposites so that exactly one close option is checked.
             this.radioExit.IsChecked = !this.radioMin.IsChecked;
 
-            // Auto-start is read from whether the shortcut sits in the startup folder, not from
-            // the IsAutoStart key.
-            string isAuto = IsLnkExit().ToString();
-
             string isUpdate = string.IsNullOrEmpty(GetUriByKey("IsAutoUpdate")) ? "false" : GetUriByKey("IsAutoUpdate");
 
             string isShowTop = string.IsNullOrEmpty(GetUriByKey("IsShowTop")) ? "false" : GetUriByKey("IsShowTop");
 
-            this.checkboxAutoStart.IsChecked = bool.Parse(isAuto);
+            // Auto-start is read from whether the shortcut sits in the startup folder, not from
+            // the IsAutoStart key.
+            this.checkboxAutoStart.IsChecked = IsLnkExist();
 
             this.checkboxAutoUpdate.IsChecked = bool.Parse(isUpdate);
 
@@ -231,7 +229,7 @@ namespace Zennolio.Common.Custom
                 if (startUpPath != null)
                 {
                     //如果快捷方式存在
-                    string AppUrl = Environment.CurrentDirectory.ToString() + @"\Zennolio.exe.lnk";
+                    string AppUrl = Environment.CurrentDirectory + @"\Zennolio.exe.lnk";
                     if (File.Exists(AppUrl))
                     {
                         //复制到启动目录中
@@ -308,7 +306,7 @@ namespace Zennolio.Common.Custom
         }
 
         #region 自动启动多余方法
-        private bool IsLnkExit()
+        private bool IsLnkExist()
         {
             bool returnValue = false;
             string startupPath = getStartPath() + @"\Zennolio.exe.lnk";
@@ -368,12 +366,11 @@ namespace Zennolio.Common.Custom
         /// 注册表Key是否存在
         /// </summary>
         /// <returns></returns>
-        private bool IsRegeditKeyExit()
+        private bool IsRegeditKeyExist()
         {
-            string[] runList;
             RegistryKey local = Registry.LocalMachine;
             RegistryKey runKey = local.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
-            runList = runKey.GetValueNames();
+            string[] runList = runKey.GetValueNames();
             foreach (var item in runList)
             {
                 // Either registered name counts as an existing entry.
@@ -417,8 +414,7 @@ namespace Zennolio.Common.Custom
                     // the result is "D:\JalnenorFileDownload". DeviceID has no trailing backslash,
                     // so one is added.
                     HardDiskPartition model = childrenList.OrderByDescending(a => a.FreeSpace).First();
-                    StringBuilder path = new StringBuilder(model.PartitionName+ @"\SneducloudFileDownload");
-                    SetFileDownloadPath(path.ToString());
+                    SetFileDownloadPath(model.PartitionName + @"\SneducloudFileDownload");
                 }
             }
             catch (Exception ex)
@@ -438,15 +434,15 @@ namespace Zennolio.Common.Custom
             {
                 SelectQuery query = new SelectQuery("select * from win32_logicaldisk");
 
-                ManagementObjectSearcher query1 = new ManagementObjectSearcher(query);
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
 
-                ManagementObjectCollection dic = query1.Get();
+                ManagementObjectCollection disks = searcher.Get();
 
-                if (dic != null && dic.Count > 0)
+                if (disks != null && disks.Count > 0)
                 {
                     ChildrenList = new List<HardDiskPartition>();
                     HardDiskPartition hard = null;
-                    foreach (ManagementObject mo in query1.Get())
+                    foreach (ManagementObject mo in searcher.Get())
                     {
                         int drivetype = Convert.ToInt32(mo["DriveType"]);
                         //判断是否为固定磁盘

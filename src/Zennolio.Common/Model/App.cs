@@ -11,15 +11,15 @@ namespace Zennolio.Common.Model
       /// Plain data holder with no validation. Ints start at 0, bools at false, and strings and
       /// Image at null until assigned.
       /// </summary>
-      private int iD = 0;
+      private int id = 0;
 
       /// <summary>
       /// ID
       /// </summary>
       public int ID
       {
-          get { return iD; }
-          set { iD = value; }
+          get { return id; }
+          set { id = value; }
       }
       /// <summary>
       /// Defaults to false, so an app counts as not an external file unless a caller sets it.

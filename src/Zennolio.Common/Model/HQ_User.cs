@@ -128,7 +128,7 @@ namespace Zennolio.Common.Model
         /// Backed by _desPassword; it and PassWord are separate values and neither setter changes
         /// the other.
         /// </summary>
-        public string DesPasswork
+        public string DesPassword
         {
             set
             {
