@@ -27,11 +27,11 @@ namespace Zennolio.Module.App
             {
                 // Registration is queued on the UI dispatcher rather than done inline, so the view
                 // is created after module initialization finishes and on the UI thread.
-                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(Func), null);
+                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(RegisterView), null);
             }
         }
 
-        public void Func()
+        public void RegisterView()
         {
             // The region name must match the name the shell declares, or the view is never shown.
             regionManager.RegisterViewWithRegion("Zennolio.Module.App", typeof(UCApp));

@@ -24,11 +24,11 @@ namespace Zennolio.Module.Setting
         {
             if (ValidationRole("Zennolio.Module.Setting"))
             {
-                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(Func));
+                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(RegisterView));
             }
         }
 
-        public void Func()
+        public void RegisterView()
         {
             regionManager.RegisterViewWithRegion("Zennolio.Module.Setting", typeof(UCSetting));
         }

@@ -184,11 +184,11 @@ namespace Zennolio.Module.App.ViewModel {
         /// </summary>
         public ICommand AppMenuItemCommand {
             get {
-                return new DelegateCommand<MeunItemModel>( objstvalue => {
+                return new DelegateCommand<MeunItemModel>( menuItem => {
                     Application.Current.Dispatcher.BeginInvoke( DispatcherPriority.Normal, new Action(
                          delegate() {
                         IsShowPopup = false;
-                        switch( objstvalue.State ) {
+                        switch( menuItem.State ) {
                             case 0:
                                 OpenWebApp( CurrentApp );
                                 break;
@@ -482,9 +482,7 @@ namespace Zennolio.Module.App.ViewModel {
                     if( o_Result_App != null && o_Result_App.Name != "添加" ) {
                         isApp = true;
                         IsApp = true;
-                        CurrentDragTarget = new App();
                         CurrentDragTarget = o_Result_App;
-                        CurrentDragItem = new ListBoxItem();
                         CurrentDragItem = clickItem;
                     }
                     else { 
@@ -641,7 +639,7 @@ namespace Zennolio.Module.App.ViewModel {
             }
         }
 
-        public App m_DargNewApp { get; set; }
+        public App m_DragNewApp { get; set; }
 
         private void m_Canvas_DragOver( object sender, DragEventArgs e ) {
             CurrentButton = null;
@@ -733,9 +731,7 @@ namespace Zennolio.Module.App.ViewModel {
                             App o_Result_App = clickItem.Content as App;
                             if( o_Result_App != null && o_Result_App.Name != "添加" ) {
                                 isViewTag = true;
-                                CurrentDragTarget = new App();
                                 CurrentDragTarget = o_Result_App;
-                                CurrentDragItem = new ListBoxItem();
                                 CurrentDragItem = clickItem;
                             }
                             else
@@ -911,9 +907,7 @@ namespace Zennolio.Module.App.ViewModel {
             Application.Current.Dispatcher.BeginInvoke( new Action( () => {
                 //本地App集合
 
-                List<App> lstResult = new List<App>();
-                lstResult = appBLL.GetListApp( user.UserName ).ToList().Count == 0 ? new List<App>() : appBLL.GetListApp( user.UserName ).ToList();
-                m_TempListApp = new List<App>();
+                List<App> lstResult = appBLL.GetListApp( user.UserName ).ToList().Count == 0 ? new List<App>() : appBLL.GetListApp( user.UserName ).ToList();
                 m_TempListApp = lstResult;
 
                 LoadServerAppData();
@@ -1110,24 +1104,24 @@ namespace Zennolio.Module.App.ViewModel {
             }
         }
 
-        private List<App> m_obsAPp = new List<App>();
+        private List<App> m_obsApp = new List<App>();
         public List<App> ObsApp {
             get {
-                return m_obsAPp;
+                return m_obsApp;
             }
             set {
-                m_obsAPp = value;
+                m_obsApp = value;
                 RaisePropertyChangedEvent( "ObsApp" );
             }
         }
 
-        private List<App> m_obsTempAPp;
+        private List<App> m_obsTempApp;
         public List<App> ObsTempApp {
             get {
-                return m_obsTempAPp;
+                return m_obsTempApp;
             }
             set {
-                m_obsTempAPp = value;
+                m_obsTempApp = value;
                 RaisePropertyChangedEvent( "ObsTempApp" );
             }
         }
@@ -1142,8 +1136,8 @@ namespace Zennolio.Module.App.ViewModel {
                     string[] sCookieValue = sCookieInfo.Split( '&' );
                     //如果第二个Cookie解析数组为空,则将地一个cookie解析赋给字符串数组sCookieValue
                     if( sCookieValue.Length < 10 ) {
-                        string sCookieSencondValue = ObsCookieCollection[0].Value;
-                        sCookieValue = sCookieSencondValue.Split( '&' );
+                        string sCookieFirstValue = ObsCookieCollection[0].Value;
+                        sCookieValue = sCookieFirstValue.Split( '&' );
                     }
                     int iIndex;
                     for( iIndex = 0; iIndex < sCookieValue.Count(); iIndex++ ) {

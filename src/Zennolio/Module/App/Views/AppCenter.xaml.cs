@@ -26,7 +26,7 @@ namespace Zennolio.Module.App.Views
         /// <summary>
         /// 数据源
         /// </summary>
-        private List<Zennolio.Common.Model.App> DataSourece = new List<Zennolio.Common.Model.App>();
+        private List<Zennolio.Common.Model.App> DataSource = new List<Zennolio.Common.Model.App>();
         private List<Zennolio.Common.Model.App> lst = new List<Zennolio.Common.Model.App>();
 
         public AppCenter()
@@ -78,7 +78,7 @@ namespace Zennolio.Module.App.Views
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
             DataContext = m_VM;
-            DataSourece = m_VM.ObsApp;
+            DataSource = m_VM.ObsApp;
 
             CurrentPage = 1;
             // Page count rounds up by eight: 17 apps give 17 / 8 + 1 = 3 pages, 16 apps give 2,
