@@ -23,11 +23,11 @@ namespace Zennolio.Module.Experiment
             if (!ValidationRole("Zennolio.Module.Experiment")) return;
             // Registration is queued on the UI dispatcher rather than run inline, so views are
             // added after Initialize returns; Initialize itself never registers anything directly.
-            Application.Current.Dispatcher.BeginInvoke(new DeleFunc(Func));
+            Application.Current.Dispatcher.BeginInvoke(new DeleFunc(RegisterView));
         }
 
         public delegate void DeleFunc();
-        public void Func()
+        public void RegisterView()
         {
             // Both views go to regions named by string, so these names must match the shell's
             // region names exactly.

@@ -105,7 +105,7 @@ namespace Zennolio.Module.Experiment.ViewModel
 
         #endregion
 
-        #region CausesValidation
+        #region Constructors
 
         /// <summary>
         /// 构造函数
@@ -253,8 +253,8 @@ namespace Zennolio.Module.Experiment.ViewModel
         //动画执行完成之后隐藏
         void myDoubleAnimation_Completed(object sender, EventArgs e)
         {
-            var frmMain = FindVisualParent<Window>(UCExperiment);
-            ContentControl ctrlMainViewRegion = frmMain.FindName("UCExperimentRegion") as ContentControl;
+            var window = FindVisualParent<Window>(UCExperiment);
+            ContentControl ctrlMainViewRegion = window.FindName("UCExperimentRegion") as ContentControl;
             ctrlMainViewRegion.Visibility = Visibility.Hidden;
         }
 
@@ -294,8 +294,8 @@ namespace Zennolio.Module.Experiment.ViewModel
                         ControlPoint = element.TransformToAncestor(FindVisualParent<Window>(UCExperiment)).Transform(new Point(0, 0));
                         ToolboxVisbility = Visibility.Visible;
                         var window = FindVisualParent<Window>(UCExperiment);
-                        var frmMain = window.FindName("UCExperimentRegion") as ContentControl;
-                        frmMain.Visibility = Visibility.Visible;
+                        var experimentRegion = window.FindName("UCExperimentRegion") as ContentControl;
+                        experimentRegion.Visibility = Visibility.Visible;
                         Init();
 
                         var border = UCExperiment.FindName("border") as Border;
@@ -337,8 +337,8 @@ namespace Zennolio.Module.Experiment.ViewModel
             var gridSecond = UCExperiment.FindName("gridSecond") as Grid;
             var imgThumb = UCExperiment.FindName("imageThumb") as Image;
             //重新截图
-            imgTop.Source = ToBitmapSource(CutMethod(0, 0, r.Width, int.Parse(intHeight.ToString())));
-            imgBottom.Source = ToBitmapSource(CutMethod(0, int.Parse(intHeight.ToString()), r.Width, int.Parse((r.Height - int.Parse(intHeight.ToString())).ToString())));
+            imgTop.Source = ToBitmapSource(CutMethod(0, 0, r.Width, intHeight));
+            imgBottom.Source = ToBitmapSource(CutMethod(0, intHeight, r.Width, r.Height - intHeight));
             //设置遮罩宽度程实验宽度
             gridSecond.Width = r.Width;
             imgThumb.Margin = new Thickness(p.X + 26, 0, r.Width - p.X - 45, 0);
@@ -362,7 +362,7 @@ namespace Zennolio.Module.Experiment.ViewModel
             //将兼容DC现在的兼容位图选进设备
             IntPtr pStruct = SelectObject(pMemDc, pBitMap);
             //把屏幕图Bitblt到内存设备环境，最后一个参数一定要是SRCCOPY
-            bool a = BitBlt(pMemDc, 0, 0, width, height, pDc, 0, cutY, CopyPixelOperation.SourceCopy | CopyPixelOperation.CaptureBlt);
+            BitBlt(pMemDc, 0, 0, width, height, pDc, 0, cutY, CopyPixelOperation.SourceCopy | CopyPixelOperation.CaptureBlt);
             //转换为IMAGE
             Bitmap cutBitmap = System.Drawing.Image.FromHbitmap(pBitMap);
             //还原兼容位图
@@ -614,7 +614,7 @@ namespace Zennolio.Module.Experiment.ViewModel
             client.DownloadProgressChanged += client_DownloadProgressChanged;
             client.DownloadFileCompleted += client_DownloadFileCompleted;
             //下载URL
-            var appUri = GetUriByKey("ExperimentDownUri").ToString();
+            var appUri = GetUriByKey("ExperimentDownUri");
             var downLoadUri = string.Empty;
             var appName = appDirName + ".zip";
 
@@ -632,10 +632,7 @@ namespace Zennolio.Module.Experiment.ViewModel
         private void Extract(string archivePath, string decompressionPath, ToolsEnum tool)
         {
             var zipClass = new zipClass();
-            var path = archivePath;
-            var decPath = decompressionPath;
-            var pwd = string.Empty;
-            zipClass.Extract(path, decPath, pwd, tool, ExtractSuccess);
+            zipClass.Extract(archivePath, decompressionPath, string.Empty, tool, ExtractSuccess);
         }
 
         /// <summary>
@@ -1578,17 +1575,17 @@ namespace Zennolio.Module.Experiment.ViewModel
                     //检查是否已经安装
                     Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(delegate
                     {
-                        CZWLState = IsRegeditKeyExit(ExperimentEnum.ExperimentJuniorPhysical.ToString()) ? 2 : 0;
-                        CZHXState = IsRegeditKeyExit(ExperimentEnum.ExperimentJuniorChemical.ToString()) ? 2 : 0;
-                        CZSWState = IsRegeditKeyExit(ExperimentEnum.ExperimentJuniorBiological.ToString()) ? 2 : 0;
-                        GZWLState = IsRegeditKeyExit(ExperimentEnum.ExperimentHighPhysical.ToString()) ? 2 : 0;
-                        GZHXState = IsRegeditKeyExit(ExperimentEnum.ExperimentHighChemical.ToString()) ? 2 : 0;
-                        GZSWState = IsRegeditKeyExit(ExperimentEnum.ExperimentHighBiological.ToString()) ? 2 : 0;
-                        YEKXState = IsRegeditKeyExit(ExperimentEnum.ExperimentYoungScience.ToString()) ? 2 : 0;
-                        XXKXState = IsRegeditKeyExit(ExperimentEnum.ExperimentPrimaryScience.ToString()) ? 2 : 0;
-                        KNTState = IsRegeditKeyExit(ExperimentEnum.ExperimentKarnaugh.ToString()) ? 2 : 0;
-                        SZLJState = IsRegeditKeyExit(ExperimentEnum.ExperimentLogic.ToString()) ? 2 : 0;
-                        JHRJState = IsRegeditKeyExit(ExperimentEnum.ExperimentGeometric.ToString()) ? 2 : 0;
+                        CZWLState = IsRegeditKeyExist(ExperimentEnum.ExperimentJuniorPhysical.ToString()) ? 2 : 0;
+                        CZHXState = IsRegeditKeyExist(ExperimentEnum.ExperimentJuniorChemical.ToString()) ? 2 : 0;
+                        CZSWState = IsRegeditKeyExist(ExperimentEnum.ExperimentJuniorBiological.ToString()) ? 2 : 0;
+                        GZWLState = IsRegeditKeyExist(ExperimentEnum.ExperimentHighPhysical.ToString()) ? 2 : 0;
+                        GZHXState = IsRegeditKeyExist(ExperimentEnum.ExperimentHighChemical.ToString()) ? 2 : 0;
+                        GZSWState = IsRegeditKeyExist(ExperimentEnum.ExperimentHighBiological.ToString()) ? 2 : 0;
+                        YEKXState = IsRegeditKeyExist(ExperimentEnum.ExperimentYoungScience.ToString()) ? 2 : 0;
+                        XXKXState = IsRegeditKeyExist(ExperimentEnum.ExperimentPrimaryScience.ToString()) ? 2 : 0;
+                        KNTState = IsRegeditKeyExist(ExperimentEnum.ExperimentKarnaugh.ToString()) ? 2 : 0;
+                        SZLJState = IsRegeditKeyExist(ExperimentEnum.ExperimentLogic.ToString()) ? 2 : 0;
+                        JHRJState = IsRegeditKeyExist(ExperimentEnum.ExperimentGeometric.ToString()) ? 2 : 0;
                     }));
                 }
                     );
@@ -1601,18 +1598,17 @@ namespace Zennolio.Module.Experiment.ViewModel
         /// </summary>
         /// <param name="ExperimentName"></param>
         /// <returns></returns>
-        private bool IsRegeditKeyExit(string ExperimentName)
+        private bool IsRegeditKeyExist(string ExperimentName)
         {
             try
             {
-                var listName = new string[] { };
                 //注册表中LocalMachine
                 var constRegistry = Microsoft.Win32.Registry.LocalMachine;
                 //子项目
                 var constLocalMachine = constRegistry.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\陕西教育人人通综合服务平台");
                 var Experiment = constLocalMachine.CreateSubKey("Experiment");
                 //获取所有实验仿真的数据
-                listName = Experiment.GetSubKeyNames();
+                var listName = Experiment.GetSubKeyNames();
                 foreach (var keyName in listName)
                 {
                     //如果存在改实验仿真
