@@ -16,8 +16,7 @@ namespace Zennolio.Module.Login.Convert
         {
             //获取文件路径及文件名
             Uri imagepath = new Uri("pack://application:,,,/Zennolio.Module.Login;component/Image/login_submit.png", UriKind.Absolute);
-            BitmapImage BI = new BitmapImage();
-            BI = new BitmapImage(imagepath);
+            BitmapImage BI = new BitmapImage(imagepath);
             BI.CacheOption = BitmapCacheOption.OnLoad;//这一句结合下面的一句代码必须使用绝对路径图片不能被锁定
             // Freezing makes the bitmap read-only, which lets WPF use it from other threads.
             BI.Freeze();

@@ -45,10 +45,9 @@ namespace Zennolio.Module.Login.Views
             {
                 HQ_User user = txtUserName.SelectedItem as HQ_User;
 
-                HQ_User person = new HQ_User();
                 // First() throws if LoginRecordTemp has no entry with the selected ID, so the
                 // drop-down items and LoginRecordTemp must share IDs.
-                person = vm.LoginRecordTemp.Where(a => a.ID == user.ID).First();
+                HQ_User person = vm.LoginRecordTemp.Where(a => a.ID == user.ID).First();
 
                 vm.ObjectEntity.UserName = person.UserName;
 
@@ -89,8 +88,7 @@ namespace Zennolio.Module.Login.Views
             {
                 HQ_User user = txtUserName.SelectedItem as HQ_User;
 
-                HQ_User person = new HQ_User();
-                person = vm.LoginRecordTemp.Where(a => a.ID == user.ID).First();
+                HQ_User person = vm.LoginRecordTemp.Where(a => a.ID == user.ID).First();
 
                 vm.ObjectEntity.UserName = person.UserName;
 
