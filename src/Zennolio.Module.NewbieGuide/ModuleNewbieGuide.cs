@@ -18,13 +18,13 @@ namespace Zennolio.Module.NewbieGuide {
 			if (base.ValidationRole("Zennolio.Module.NewbieGuide")) {
 				// Queued on the UI dispatcher, so registration runs after Initialize returns, not
 				// inline.
-				Application.Current.Dispatcher.BeginInvoke(new DeleFunc(Func));
+				Application.Current.Dispatcher.BeginInvoke(new DeleFunc(RegisterView));
 			}
 		}
 
 		public delegate void DeleFunc();
 
-		public void Func() {
+		public void RegisterView() {
 			regionManager.RegisterViewWithRegion("Zennolio.Module.NewbieGuide", typeof(UCNewbieGuide));
 		}
 	}

@@ -274,10 +274,10 @@ namespace Zennolio.Module.NewbieGuide.Views
                             UserControl ucSetting = highestUCSetting.Content as UserControl;
                             Border topBorder = ucSetting.FindName("topBorder") as Border;
                             Window findWindow = Window.GetWindow(topBorder);
-                            Point pAppBorder2 = topBorder.PointToScreen(new Point(0, 0));
+                            Point borderOrigin = topBorder.PointToScreen(new Point(0, 0));
                             // Truncates to whole pixels, e.g. 12.7 becomes 12, because the capture
                             // works in ints.
-                            Point pAppBorderPoint = new Point((int)pAppBorder2.X, ((int)pAppBorder2.Y));
+                            Point pAppBorderPoint = new Point((int)borderOrigin.X, ((int)borderOrigin.Y));
                             CustomPointModel cpm = new CustomPointModel();
                             cpm.point = pAppBorderPoint;
                             // Uses the declared Width and Height rather than the laid-out size, so
@@ -310,10 +310,9 @@ namespace Zennolio.Module.NewbieGuide.Views
                                 ContentPresenter p2 = FindVisualChild<ContentPresenter>(f2);
                                 DataTemplate d2 = p2.ContentTemplate;
                                 Button btn = (Button)d2.FindName("button", p2);
-                                Window appwin = new Window();
-                                appwin = CurrentWindow;
-                                Point pAppBorder2 = btn.PointToScreen(new Point(0, 0));
-                                Point pAppBorderPoint = new Point((int)pAppBorder2.X, ((int)pAppBorder2.Y));
+                                Window appwin = CurrentWindow;
+                                Point borderOrigin = btn.PointToScreen(new Point(0, 0));
+                                Point pAppBorderPoint = new Point((int)borderOrigin.X, ((int)borderOrigin.Y));
                                 CustomPointModel cpm = new CustomPointModel();
                                 cpm.point = pAppBorderPoint;
                                 // Uses the declared Width and Height of the tile button, matching
@@ -332,8 +331,8 @@ namespace Zennolio.Module.NewbieGuide.Views
                             ListBox listbox = ucApp.FindName("listbox") as ListBox;
                             FrameworkElement f1 = listbox.ItemContainerGenerator.ContainerFromItem(listbox.Items[0]) as FrameworkElement;
                             Window findWindow = Window.GetWindow(pagebd);
-                            Point pAppBorder2 = pagebd.PointToScreen(new Point(0, 0));
-                            Point pAppBorderPoint = new Point((int)pAppBorder2.X, ((int)pAppBorder2.Y));
+                            Point borderOrigin = pagebd.PointToScreen(new Point(0, 0));
+                            Point pAppBorderPoint = new Point((int)borderOrigin.X, ((int)borderOrigin.Y));
                             CustomPointModel cpm = new CustomPointModel();
                             cpm.point = pAppBorderPoint;
                             cpm.width = (int)pagebd.ActualWidth;
@@ -344,12 +343,12 @@ namespace Zennolio.Module.NewbieGuide.Views
                     case 4:
                         {
                             StackPanel StackPanelBottom = CurrentWindow.FindName("bottomStackPanel") as StackPanel;
-                            Point pAppBorder3 = StackPanelBottom.PointToScreen(new Point(0, 0));
+                            Point borderOrigin = StackPanelBottom.PointToScreen(new Point(0, 0));
                             // The bottom area is widened by 10 px on each side and trimmed by 10
                             // px at top and bottom. For example, a panel at (100, 500) sized
                             // 300×60 becomes (90, 510) sized 320×40. InitFour applies the same
                             // offsets to its frame.
-                            Point pAppBorderPoint = new Point((int)pAppBorder3.X - 10, ((int)pAppBorder3.Y + 10));
+                            Point pAppBorderPoint = new Point((int)borderOrigin.X - 10, ((int)borderOrigin.Y + 10));
                             CustomPointModel cpm = new CustomPointModel();
                             cpm.point = pAppBorderPoint;
                             cpm.width = (int)StackPanelBottom.ActualWidth + 20;
@@ -528,7 +527,7 @@ namespace Zennolio.Module.NewbieGuide.Views
                 ContentControl highestUCSetting = CurrentWindow.FindName("UCSettingRegion") as ContentControl;
                 UserControl ucSetting = highestUCSetting.Content as UserControl;
                 Border topBorder = ucSetting.FindName("topBorder") as Border;
-                Point pAppBorder2 = topBorder.TransformToAncestor(CurrentWindow).Transform(new Point(0, 0));
+                Point borderOrigin = topBorder.TransformToAncestor(CurrentWindow).Transform(new Point(0, 0));
                 double border = 2;
                 txtMessageInfo.Text = SettingMessage.ToString();
                 Grid grid = new Grid();
@@ -536,18 +535,18 @@ namespace Zennolio.Module.NewbieGuide.Views
                 grid.VerticalAlignment = System.Windows.VerticalAlignment.Top;
                 // The frame reaches 2 px past topBorder on every side. For example, a border at
                 // (600, 0) sized 200×40 gives a frame at (598, -2) sized 204×44.
-                grid.Margin = new Thickness(pAppBorder2.X - border, pAppBorder2.Y - border, 0, 0);
+                grid.Margin = new Thickness(borderOrigin.X - border, borderOrigin.Y - border, 0, 0);
                 grid.Width = topBorder.Width + border * 2;
                 grid.Height = topBorder.Height + border * 2;
 
                 // The arrow sits to the left of the frame and just below it. This reads
                 // gridArrow.ActualWidth from an earlier layout pass.
-                gridArrow.Margin = new Thickness(pAppBorder2.X - border - gridArrow.ActualWidth, pAppBorder2.Y - border + grid.Height, 0, 0);
+                gridArrow.Margin = new Thickness(borderOrigin.X - border - gridArrow.ActualWidth, borderOrigin.Y - border + grid.Height, 0, 0);
                 SetImageVisibility(imageArrowRT);
 
                 // The message box sits to the left of the frame by its fixed 360 width, and below
                 // the arrow.
-                gridMessageInfo.Margin = new Thickness(pAppBorder2.X - border - gridMessageInfo.Width, pAppBorder2.Y - border + grid.Height + gridArrow.ActualHeight, 0, 0);
+                gridMessageInfo.Margin = new Thickness(borderOrigin.X - border - gridMessageInfo.Width, borderOrigin.Y - border + grid.Height + gridArrow.ActualHeight, 0, 0);
                 
 
                 Border bd = new Border();
@@ -857,16 +856,15 @@ namespace Zennolio.Module.NewbieGuide.Views
                 ContentPresenter p2 = FindVisualChild<ContentPresenter>(f2);
                 DataTemplate d2 = p2.ContentTemplate;
                 Button btn = (Button)d2.FindName("button", p2);
-                Window appwin = new Window();
-                appwin = usercontrol.CurrentWindow;
+                Window appwin = usercontrol.CurrentWindow;
                 Window findWindow = Window.GetWindow(btn);
-                Point pAppBorder2 = btn.TransformToAncestor(appwin).Transform(new Point(0, 0));
+                Point borderOrigin = btn.TransformToAncestor(appwin).Transform(new Point(0, 0));
                 double border = 2;
                 usercontrol.txtMessageInfo.Text = AppMessage.ToString();
                 Grid grid = new Grid();
                 grid.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                 grid.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-                grid.Margin = new Thickness(pAppBorder2.X - border, pAppBorder2.Y - border, 0, 0);
+                grid.Margin = new Thickness(borderOrigin.X - border, borderOrigin.Y - border, 0, 0);
                 grid.Width = btn.Width + border * 2;
                 grid.Height = btn.Height + border * 2;
 
@@ -878,8 +876,8 @@ namespace Zennolio.Module.NewbieGuide.Views
                 // The arrow starts at the right edge of the frame, half way down. A button at (40,
                 // 120) sized 80×80 gives an 84×84 frame and places the arrow at (124, 162). The
                 // message box goes right under the arrow.
-                x = pAppBorder2.X + grid.Width;
-                y = pAppBorder2.Y + grid.Height / 2;
+                x = borderOrigin.X + grid.Width;
+                y = borderOrigin.Y + grid.Height / 2;
                 usercontrol.SetImageVisibility(usercontrol.imageArrowLT);
                 usercontrol.gridArrow.Margin = new Thickness(x, y, left, bottom);
                 usercontrol.gridMessageInfo.Margin = new Thickness(x, y + usercontrol.gridArrow.ActualHeight, 0, 0);
@@ -906,16 +904,15 @@ namespace Zennolio.Module.NewbieGuide.Views
             ContentControl highestUCApp = CurrentWindow.FindName("UCAppRegion") as ContentControl;
             UserControl ucApp = highestUCApp.Content as UserControl;
             Border pagebd = ucApp.FindName("pageBorder") as Border;
-            Window appwin = new Window();
-            appwin = usercontrol.CurrentWindow;
+            Window appwin = usercontrol.CurrentWindow;
             Window findWindow = Window.GetWindow(pagebd);
-            Point pAppBorder2 = pagebd.TransformToAncestor(appwin).Transform(new Point(0, 0));
+            Point borderOrigin = pagebd.TransformToAncestor(appwin).Transform(new Point(0, 0));
             double border = 2;
             usercontrol.txtMessageInfo.Text = PageMessage.ToString();
             Grid grid = new Grid();
             grid.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
             grid.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-            grid.Margin = new Thickness(pAppBorder2.X - border, pAppBorder2.Y - border, 0, 0);
+            grid.Margin = new Thickness(borderOrigin.X - border, borderOrigin.Y - border, 0, 0);
             grid.Width = pagebd.ActualWidth + border * 2;
             grid.Height = pagebd.ActualHeight + border * 2;
 
@@ -925,8 +922,8 @@ namespace Zennolio.Module.NewbieGuide.Views
             double bottom = 0;
             // The arrow sits above the frame, starting at its horizontal middle. A pageBorder at
             // (300, 700) that is 200 wide, with a 50 px arrow, gives x = 402 and y = 650.
-            x = pAppBorder2.X + grid.Width / 2;
-            y = pAppBorder2.Y - usercontrol.gridArrow.ActualHeight; ;
+            x = borderOrigin.X + grid.Width / 2;
+            y = borderOrigin.Y - usercontrol.gridArrow.ActualHeight; ;
             usercontrol.gridArrow.Margin = new Thickness(x, y, left, bottom);
 
 
@@ -953,10 +950,9 @@ namespace Zennolio.Module.NewbieGuide.Views
         private void InitFour(UCNewbieGuide usercontrol)
         {
             StackPanel StackPanelBottom = usercontrol.CurrentWindow.FindName("bottomStackPanel") as StackPanel;
-            Window bottomWin = new Window();
-            bottomWin = usercontrol.CurrentWindow;
+            Window bottomWin = usercontrol.CurrentWindow;
             Window findWindow = Window.GetWindow(StackPanelBottom);
-            Point pAppBorder3 = StackPanelBottom.TransformToAncestor(bottomWin).Transform(new Point(0, 0));
+            Point borderOrigin = StackPanelBottom.TransformToAncestor(bottomWin).Transform(new Point(0, 0));
             double border = 2;
             usercontrol.txtMessageInfo.Text = BottomMessage.ToString();
             Grid grid = new Grid();
@@ -964,7 +960,7 @@ namespace Zennolio.Module.NewbieGuide.Views
             grid.VerticalAlignment = System.Windows.VerticalAlignment.Top;
             // These are the offsets of CalculationPoint(4) plus the 2 px frame. The panel at (100,
             // 500) sized 300×60 gives a frame at (88, 508) sized 324×44.
-            grid.Margin = new Thickness(pAppBorder3.X - border - 10, pAppBorder3.Y - border + 10, 0, 0);
+            grid.Margin = new Thickness(borderOrigin.X - border - 10, borderOrigin.Y - border + 10, 0, 0);
             grid.Width = StackPanelBottom.ActualWidth + border * 2 + 20;
             grid.Height = StackPanelBottom.ActualHeight + border * 2 - 20;
 
@@ -972,10 +968,10 @@ namespace Zennolio.Module.NewbieGuide.Views
             double y = 0;
             double left = 0;
             double bottom = 0;
-            x = pAppBorder3.X + grid.Width / 2;
+            x = borderOrigin.X + grid.Width / 2;
             // The arrow top is its own height plus 20 px above the panel top. A panel top of 500
             // with a 50 px arrow gives y = 430.
-            y = (pAppBorder3.Y - usercontrol.gridArrow.ActualHeight) - 20;
+            y = (borderOrigin.Y - usercontrol.gridArrow.ActualHeight) - 20;
             usercontrol.gridArrow.Margin = new Thickness(x, y, left, bottom);
             // The message box goes above that point by its own height plus the arrow height once
             // more. Its left edge uses the declared Width: a third of 360 puts it 120 px left of
