@@ -964,46 +964,46 @@ namespace Zennolio.Module.Experiment.ViewModel
                         {
                             case ToolsEnum.App1:
                                 appPath = path + "\\初中物理\\labdig.exe";
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6000);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentJuniorPhysical);
                                 break;
                             case ToolsEnum.App2:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6001);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentJuniorChemical);
                                 appPath = path + "\\初中化学\\labdig.exe";
                                 break;
                             case ToolsEnum.App3:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6002);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentJuniorBiological);
                                 appPath = path + "\\初中生物\\labdig.exe";
                                 break;
                             case ToolsEnum.App4:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6003);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentHighPhysical);
                                 appPath = path + "\\高中物理\\labdig.exe";
                                 break;
                             case ToolsEnum.App5:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6004);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentHighChemical);
                                 appPath = path + "\\高中化学\\labdig.exe";
                                 break;
                             case ToolsEnum.App6:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6005);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentHighBiological);
                                 appPath = path + "\\高中生物\\labdig.exe";
                                 break;
                             case ToolsEnum.App7:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6006);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentYoungScience);
                                 appPath = path + "\\幼儿科学\\labdig.exe";
                                 break;
                             case ToolsEnum.App8:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6007);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentPrimaryScience);
                                 appPath = path + "\\小学科学\\labdig.exe";
                                 break;
                             case ToolsEnum.App9:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6008); 
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentKarnaugh); 
                                 appPath = path + "\\卡诺图\\labdig.exe";
                                 break;
                             case ToolsEnum.App10:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6009);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentLogic);
                                 appPath = path + "\\数字逻辑\\labdig.exe";
                                 break;
                             case ToolsEnum.App11:
-                                eventAggregator.GetEvent<GetUseDataEvent>().Publish(6010);
+                                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)ExperimentEnum.ExperimentGeometric);
                                 appPath = path + "\\几何软件\\labdig.exe";
                                 break;
                         }
