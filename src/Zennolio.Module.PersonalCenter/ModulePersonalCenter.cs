@@ -36,14 +36,14 @@ namespace Zennolio.Module.PersonalCenter
             if (role)
             {
                 //调用主界面，进行显示
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(new DeleFunc(Func));
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(new DeleFunc(RegisterView));
             }
         }
       
         /// <summary>
         /// 将视图注入到指定的区域里面
         /// </summary>
-        public void Func()
+        public void RegisterView()
         {
             // The region name must match the one the main window declares, or the view is never
             // shown.

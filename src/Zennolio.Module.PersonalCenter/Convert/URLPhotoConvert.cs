@@ -13,7 +13,7 @@ namespace Zennolio.Module.PersonalCenter.Convert
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            BitmapImage bitmapImage = new BitmapImage();
+            BitmapImage bitmapImage;
             if (value != null)
             {
                 // Any non-null value that is not a byte array throws InvalidCastException here.
@@ -24,15 +24,15 @@ namespace Zennolio.Module.PersonalCenter.Convert
             {
                 // The default picture lives in Zennolio.Module.Login, so that assembly must be
                 // loaded for this pack URI to resolve.
-                Uri uri1 = new Uri(@"pack://application:,,,/" + "Zennolio.Module.Login" + ";component/" + @"Image/default_header.png", UriKind.Absolute);
-                System.Windows.Resources.StreamResourceInfo resource = System.Windows.Application.GetResourceStream(uri1);
+                Uri defaultUri = new Uri(@"pack://application:,,,/" + "Zennolio.Module.Login" + ";component/" + @"Image/default_header.png", UriKind.Absolute);
+                System.Windows.Resources.StreamResourceInfo resource = System.Windows.Application.GetResourceStream(defaultUri);
                 Stream stream = resource.Stream;
-                byte[] values2 = new byte[stream.Length];
+                byte[] defaultBytes = new byte[stream.Length];
                 // A single Read call is trusted to fill the whole buffer; the stream length sizes
                 // it.
-                stream.Read(values2, 0, values2.Length);
+                stream.Read(defaultBytes, 0, defaultBytes.Length);
                 stream.Dispose();
-                bitmapImage = ByteArrayToBitmapImage(values2);
+                bitmapImage = ByteArrayToBitmapImage(defaultBytes);
             }
 
             return bitmapImage;

@@ -106,7 +106,7 @@ namespace Zennolio.Module.PersonalCenter.ViewModel
             if (uriType == UriEnum.Home)
             {
                 // Asks for the personal-center data before the browser window opens.
-                eventAggregator.GetEvent<GetUseDataEvent>().Publish(7000);//获取个人中心数据
+                eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)FunNameEnum.fun_PersonalCenter);//获取个人中心数据
                 cefWebAppWindow = new CWebBrowser(title, 828, 602);
                 // Shares the session cookies so the embedded pages open already signed in.
                 cefWebAppWindow.ObsCookieCollection = ObsCookieCollection;

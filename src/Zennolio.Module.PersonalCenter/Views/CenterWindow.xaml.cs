@@ -89,22 +89,22 @@ namespace Zennolio.Module.PersonalCenter.Views
         /// True once the show storyboard has been started. Each click plays the opposite storyboard
         /// and flips this at once, without waiting for the 0.3 s animation to finish.
         /// </summary>
-        private bool _barVisbale = false;
+        private bool _barVisible = false;
         private void image_Click(object sender, RoutedEventArgs e)
         {
             // Both storyboards set only To, so a click mid-animation starts the other one from the
             // bar's current height, not from 40 or 120.
-            if (_barVisbale)
+            if (_barVisible)
             {
                 Storyboard sbHidden = (Storyboard)this.Resources["sbHidden"];
                 sbHidden.Begin();
-                _barVisbale = false;
+                _barVisible = false;
             }
             else
             {
                 Storyboard sbShow = (Storyboard)this.Resources["sbShow"];
                 sbShow.Begin();
-                _barVisbale = true;
+                _barVisible = true;
             }
         }
 
