@@ -29,11 +29,11 @@ namespace Zennolio.Module.ToolBox
             {
                 // Queued on the UI dispatcher, so registration runs after Initialize returns; a
                 // failed role check registers nothing.
-                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(Func));
+                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(RegisterView));
             }
         }
 
-        public void Func()
+        public void RegisterView()
         {
             // This region name equals the role key checked in Initialize.
             regionManager.RegisterViewWithRegion("Zennolio.Module.ToolBox", typeof(UCToolBox));
