@@ -96,7 +96,7 @@ namespace Zennolio.Tests
             Assert.False(vm.listHistory[2].Child[1].IsExpansion);
             string nl = Environment.NewLine;
             Assert.Equal("更新内容如下;" + nl + "1.登录功能设计完成;" + nl + "2.登录逻辑统一采用Oauth验证流程;", vm.listHistory[2].Child[0].VersionRemark);
-            Assert.Equal("a;" + nl + "b;", vm.VersionRemarkParase("a:\r\n b;"));
+            Assert.Equal("a;" + nl + "b;", vm.VersionRemarkParse("a:\r\n b;"));
         }
     }
 }

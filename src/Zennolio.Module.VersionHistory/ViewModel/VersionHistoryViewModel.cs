@@ -2,6 +2,7 @@ using Microsoft.Practices.Prism.Events;
 using Zennolio.Common;
 using Zennolio.Common.BaseClasses;
 using Zennolio.Common.Custom;
+using Zennolio.Common.Enum;
 using Zennolio.Module.VersionHistory.Views;
 using System;
 using System.Collections.Generic;
@@ -56,7 +57,7 @@ namespace Zennolio.Module.VersionHistory.ViewModel
         /// </summary>
         private void ShowVersionHistory(object obj)
         {
-            eventAggregator.GetEvent<GetUseDataEvent>().Publish(8000);
+            eventAggregator.GetEvent<GetUseDataEvent>().Publish((int)FunNameEnum.fun_VersionHistory);
             VersionWindow vWindow = new VersionWindow(this);
             vWindow.ShowDialog();
         }
@@ -405,7 +406,7 @@ namespace Zennolio.Module.VersionHistory.ViewModel
             {
                 // When the file is absent, nothing is added, so the dialog opens with an empty
                 // list.
-                MessageAlert messageAlert1 = new MessageAlert(0,
+                MessageAlert messageAlert = new MessageAlert(0,
                                                       "提醒",
                                                       "版本历史文件有异常，请检查文件！");
             }
@@ -437,7 +438,6 @@ namespace Zennolio.Module.VersionHistory.ViewModel
                     // same everywhere, but "03/06/2014" can become March or June depending on the
                     // machine.
                     vParent.VersionDate = DateTime.Parse(xn.SelectSingleNode("VersionDate").InnerText);
-                    String strName = xn.Name;
                     XmlNodeList xmlChilds = xn.ChildNodes;
                     // ChildNodes holds only direct children, so only HistoryChild elements
                     // directly under this entry are taken. The entry's own Version and VersionDate
@@ -452,7 +452,7 @@ namespace Zennolio.Module.VersionHistory.ViewModel
                             // the read at this point.
                             vChild.Version = xNode.SelectSingleNode("Version").InnerText;
                             vChild.VersionDate = DateTime.Parse(xNode.SelectSingleNode("VersionDate").InnerText);
-                            vChild.VersionRemark = this.VersionRemarkParase(xNode.SelectSingleNode("VersionRemark").InnerText);
+                            vChild.VersionRemark = this.VersionRemarkParse(xNode.SelectSingleNode("VersionRemark").InnerText);
                             vChild.IsExpansion = Boolean.Parse(xNode.SelectSingleNode("IsExpansion").InnerText);
                             vParent.Child.Add(vChild);
                         }
@@ -473,7 +473,7 @@ namespace Zennolio.Module.VersionHistory.ViewModel
         /// </summary>
         /// <param name="strVersionRemark"></param>
         /// <returns></returns>
-        public String VersionRemarkParase(String strVersionRemark)
+        public String VersionRemarkParse(String strVersionRemark)
         {
             StringBuilder builder = new StringBuilder();
             try
