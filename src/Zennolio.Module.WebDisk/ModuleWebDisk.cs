@@ -24,11 +24,11 @@ namespace Zennolio.Module.WebDisk
         {
             if (ValidationRole("Zennolio.Module.WebDisk"))
             {
-                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(Func));
+                Application.Current.Dispatcher.BeginInvoke(new DeleFunc(RegisterView));
             }
         }
 
-        public void Func()
+        public void RegisterView()
         {
             regionManager.RegisterViewWithRegion("Zennolio.Module.WebDisk", typeof(UCWebDisk));
         }

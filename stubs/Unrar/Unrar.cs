@@ -103,7 +103,7 @@ namespace Schematrix
         public double PercentComplete { get; set; }
     }
 
-    // Named by the handlers in Window1.cs; this replacement raises none of them.
+    // Named by the handlers in Schematrix/UnrarEventHandlers.cs (web disk module); this replacement raises none of them.
     public class DataAvailableEventArgs : EventArgs { }
     public class MissingVolumeEventArgs : EventArgs { }
     public class NewFileEventArgs : EventArgs { }

@@ -12,9 +12,8 @@ namespace Zennolio.Module.WebDisk.Convert
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            string picSize = string.Empty;
             // The value is parsed through its text, so non-numeric input throws.
-            picSize = FileSize(long.Parse(value.ToString()));
+            string picSize = FileSize(long.Parse(value.ToString()));
             return picSize;
         }
 

@@ -10,8 +10,7 @@ namespace Zennolio.Module.WebDisk.Convert
     {
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            BitmapImage source = new BitmapImage();
-            source = Utils.Utils.GetFileTypeImage64(value);
+            BitmapImage source = Utils.Utils.GetFileTypeImage64(value);
             return source;
         }
 

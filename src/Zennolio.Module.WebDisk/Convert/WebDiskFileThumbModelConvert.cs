@@ -11,16 +11,16 @@ namespace Zennolio.Module.WebDisk.Convert
 
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            bool isVisibe = false;
+            bool isVisible = false;
             if (value != null)
             {
                 if ((int)value == 1)
                 {
-                    isVisibe = true;
+                    isVisible = true;
                 }
             }
 
-            return isVisibe;
+            return isVisible;
         }
 
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -9,16 +9,16 @@ namespace Zennolio.Module.WebDisk.Custom
     /// </summary>
     public class DragSelectedEventArgs:EventArgs
     {
-        IList _slectedItems;
+        IList _selectedItems;
         public IList SlectedItems
         {
             get
             {
-                return _slectedItems;
+                return _selectedItems;
             }
             private set
             {
-                _slectedItems = value;
+                _selectedItems = value;
             }
         }
 

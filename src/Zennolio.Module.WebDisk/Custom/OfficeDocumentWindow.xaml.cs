@@ -59,15 +59,14 @@ namespace Zennolio.Module.WebDisk.Custom
                 // when the name matches no branch.
                 ImageView.Visibility = Visibility.Hidden;
                 winFormHost.Visibility = Visibility.Hidden;
-                documentViewer1.Visibility = Visibility.Hidden;
+                documentViewer.Visibility = Visibility.Hidden;
                 txtTitle.Text = fileName;
                 // Contains matches the text anywhere in the name, and the first branch that
                 // matches wins.
                 if (fileName.Contains(".jpg") || fileName.Contains(".png") || fileName.Contains(".gif") || fileName.Contains(".bmp")||fileName.Contains(".ico"))
                 {
                     ImageView.Visibility = Visibility.Visible;
-                    BitmapImage image = new BitmapImage();
-                    image = new BitmapImage(new Uri(fileName, UriKind.RelativeOrAbsolute));
+                    BitmapImage image = new BitmapImage(new Uri(fileName, UriKind.RelativeOrAbsolute));
                     image = image.Clone();
                     Photo.Source = image;
                 }
@@ -78,19 +77,18 @@ namespace Zennolio.Module.WebDisk.Custom
                 }
                 else if (fileName.Contains(".doc") || fileName.Contains(".docx") || fileName.Contains(".xls") || fileName.Contains(".xlsx") || fileName.Contains(".ppt") || fileName.Contains(".pptx"))
                 {
-                    documentViewer1.Visibility = Visibility.Visible;
+                    documentViewer.Visibility = Visibility.Visible;
                     XpsDocument xpsDoc;
-                    string xpsName = string.Empty;
                     // Each conversion writes a file of its own, which the viewer reads its pages
                     // from until the window closes; then it is closed and deleted.
-                    xpsName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xps");
+                    string xpsName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xps");
                     OfficeToXpsConversionResult result = OfficeToXps.ConvertToXps(fileName, ref xpsName);
                     // Any result other than OK leaves the viewer visible but empty.
                     switch (result.Result)
                     {
                         case ConversionResult.OK:
                             xpsDoc = new XpsDocument(xpsName, FileAccess.Read);
-                            documentViewer1.Document = xpsDoc.GetFixedDocumentSequence();
+                            documentViewer.Document = xpsDoc.GetFixedDocumentSequence();
                             Closed += (s, e) => { xpsDoc.Close(); File.Delete(xpsName); };
                             break;
                         case ConversionResult.InvalidFilePath:

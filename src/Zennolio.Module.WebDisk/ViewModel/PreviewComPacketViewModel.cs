@@ -155,8 +155,7 @@ namespace Zennolio.Module.WebDisk.ViewModel
                                       d_node.DisplayName = item.Name;
                                       d_node.Name = item.Name;
                                       d_node.ID = item.ID;
-                                      BitmapImage img = new BitmapImage();
-                                      img = Utils.Utils.GetFileTypeImage24(item.Type);
+                                      BitmapImage img = Utils.Utils.GetFileTypeImage24(item.Type);
                                       d_node.BitmapImage = img;
                                       node.Children.Add(d_node);
                                   }
@@ -212,8 +211,7 @@ namespace Zennolio.Module.WebDisk.ViewModel
             PropertyNodeItem Mynode = new PropertyNodeItem();
             Mynode.DisplayName = webFile.Name;
             Mynode.Name = webFile.Name;
-            var mysourceImage = new BitmapImage();
-            mysourceImage = Utils.Utils.GetFileTypeImage24(webFile.FileType);
+            var mysourceImage = Utils.Utils.GetFileTypeImage24(webFile.FileType);
             Mynode.BitmapImage = mysourceImage;
             Mynode.ID = "0";
             FileCount = 0;
@@ -224,8 +222,7 @@ namespace Zennolio.Module.WebDisk.ViewModel
                 node.DisplayName = item.Name;
                 node.Name = item.Name;
                 node.ID = item.ID;
-                BitmapImage img = new BitmapImage();
-                img = Utils.Utils.GetFileTypeImage24(item.Type);
+                BitmapImage img = Utils.Utils.GetFileTypeImage24(item.Type);
                 node.BitmapImage = img;
                 //二级目录
                 SetFolder(node, item.Children);
@@ -244,8 +241,7 @@ namespace Zennolio.Module.WebDisk.ViewModel
                 d_node.DisplayName = item.Name;
                 d_node.Name = item.Name;
                 d_node.ID = item.ID;
-                BitmapImage img = new BitmapImage();
-                img = Utils.Utils.GetFileTypeImage24(item.Type);
+                BitmapImage img = Utils.Utils.GetFileTypeImage24(item.Type);
                 d_node.BitmapImage = img;
                 node.Children.Add(d_node);
                 FileCount += 1;

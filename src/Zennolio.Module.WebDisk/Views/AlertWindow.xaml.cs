@@ -10,7 +10,7 @@ namespace Zennolio.Module.WebDisk.Views
     public partial class AlertWindow : Window
     {
         public bool YesBtnSelected = false;
-        public Visibility isCheckBoxVisibe = Visibility.Collapsed;
+        public Visibility isCheckBoxVisible = Visibility.Collapsed;
         public AlertWindow()
         {
             InitializeComponent();

@@ -267,21 +267,19 @@ namespace Zennolio.Module.WebDisk.Views
                     if (WebDiskVM.ListHQ_WebDiskFile.Where(a => a.IsSelect == true).Count() > 0)
                     {
                         string reName = (sender as TextBox).Text;
-                        List<HQ_WebDiskFile> listTem = new List<HQ_WebDiskFile>();
-                        listTem = WebDiskVM.ListHQ_WebDiskFile.Where(a => a.IsEdit == false).ToList();
-                        if (listTem.Count > 0)
+                        List<HQ_WebDiskFile> editingFiles = WebDiskVM.ListHQ_WebDiskFile.Where(a => a.IsEdit == false).ToList();
+                        if (editingFiles.Count > 0)
                         {
-                            HQ_WebDiskFile reHQ = new HQ_WebDiskFile();
-                            reHQ = WebDiskVM.ListHQ_WebDiskFile.Where(a => a.IsEdit == false).First();
+                            HQ_WebDiskFile editingFile = WebDiskVM.ListHQ_WebDiskFile.Where(a => a.IsEdit == false).First();
                             // The "temp" ID marks a row for a new entry that is not yet on the
                             // server, so it goes to LostFocus instead of ReName.
-                            if (reHQ.ID == "temp")
+                            if (editingFile.ID == "temp")
                             {
-                                WebDiskVM.LostFocus(reHQ);
+                                WebDiskVM.LostFocus(editingFile);
                             }
                             else
                             {
-                                WebDiskVM.ReName(reHQ.ID, reName);
+                                WebDiskVM.ReName(editingFile.ID, reName);
                             }
                         }
                     }
@@ -295,19 +293,17 @@ namespace Zennolio.Module.WebDisk.Views
             }
             else if (e.Key == Key.Escape)                //转义字符 编辑状态 取消编辑状态
             {
-                List<HQ_WebDiskFile> listTem = new List<HQ_WebDiskFile>();
-                listTem = WebDiskVM.ListHQ_WebDiskFile.Where(a => a.IsEdit == false).ToList();
-                if (listTem.Count > 0)
+                List<HQ_WebDiskFile> editingFiles = WebDiskVM.ListHQ_WebDiskFile.Where(a => a.IsEdit == false).ToList();
+                if (editingFiles.Count > 0)
                 {
                     // Escape on a "temp" row drops it from both the shown list and
                     // ListOriginalHQ_WebDiskFile. An existing item just leaves edit mode, keeping
                     // whatever text is shown.
-                    if (listTem.Where(a => a.ID == "temp").Count() > 0)
+                    if (editingFiles.Where(a => a.ID == "temp").Count() > 0)
                     {
-                        List<HQ_WebDiskFile> listTem1 = new List<HQ_WebDiskFile>();
-                        listTem1 = WebDiskVM.ListHQ_WebDiskFile.Where(a => a.ID == "temp").ToList();
-                        WebDiskVM.ListHQ_WebDiskFile.Remove(listTem1.First());
-                        WebDiskVM.DeleteModel(WebDiskVM.ListOriginalHQ_WebDiskFile, listTem1.First().ID);
+                        List<HQ_WebDiskFile> tempFiles = WebDiskVM.ListHQ_WebDiskFile.Where(a => a.ID == "temp").ToList();
+                        WebDiskVM.ListHQ_WebDiskFile.Remove(tempFiles.First());
+                        WebDiskVM.DeleteModel(WebDiskVM.ListOriginalHQ_WebDiskFile, tempFiles.First().ID);
                     }
                     else
                     {
@@ -345,26 +341,23 @@ namespace Zennolio.Module.WebDisk.Views
             // The row's ListViewItem carries the data item as its DataContext; the button's own
             // context is not used.
             var buttons = DragUtils.FindVisualParent<ListViewItem>(button);
-            HQ_WebDiskFile hQWebDiskFile = new HQ_WebDiskFile();
-            hQWebDiskFile = (buttons.DataContext as HQ_WebDiskFile);
+            HQ_WebDiskFile hQWebDiskFile = (buttons.DataContext as HQ_WebDiskFile);
             WebDiskVM.OpenWebDiskFolderCommand.Execute(hQWebDiskFile);
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            FileTransfer fileTransfer = new FileTransfer();
             Button button = (sender as Button);
             var buttons = DragUtils.FindVisualParent<ListViewItem>(button);
-            fileTransfer = (buttons.DataContext as FileTransfer);
+            FileTransfer fileTransfer = (buttons.DataContext as FileTransfer);
             WebDiskVM.OpenDownLoadFolderCommand.Execute(fileTransfer);
         }
 
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            FileTransfer fileTransfer = new FileTransfer();
             Button button = (sender as Button);
             var buttons = DragUtils.FindVisualParent<ListViewItem>(button);
-            fileTransfer = (buttons.DataContext as FileTransfer);
+            FileTransfer fileTransfer = (buttons.DataContext as FileTransfer);
             WebDiskVM.DeleteDownLoadFileCommand.Execute(fileTransfer);
         }
     
