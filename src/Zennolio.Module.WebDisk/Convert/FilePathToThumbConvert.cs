@@ -21,7 +21,7 @@ namespace Zennolio.Module.WebDisk.Convert
     {
         public static List<Ext> ExtDataSource;
 
-        public static List<Ext> GetExtDataSouce()
+        public static List<Ext> GetExtDataSource()
         {
             string strImage = "jpg、jpeg、png、gif、bmp、tiff、psd、ai、cdr";
             string strTxt = "txt、chm";
@@ -53,7 +53,7 @@ namespace Zennolio.Module.WebDisk.Convert
             {
                 if (ExtDataSource == null)
                 {
-                    ExtDataSource = GetExtDataSouce();
+                    ExtDataSource = GetExtDataSource();
                 }
                 // Text after the last dot is taken as the extension. A name without a dot is used
                 // whole.

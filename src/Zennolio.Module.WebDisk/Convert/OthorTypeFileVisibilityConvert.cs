@@ -15,7 +15,7 @@ namespace Zennolio.Module.WebDisk.Convert
             {
                 if (Utils.Utils.ExtDataSource == null)
                 {
-                    Utils.Utils.ExtDataSource = Utils.Utils.GetExtDataSouce();
+                    Utils.Utils.ExtDataSource = Utils.Utils.GetExtDataSource();
                 }
 
                 var extName = value.ToString().Split('.').Last();

@@ -10,7 +10,7 @@ namespace Zennolio.Module.WebDisk.Custom
     public class DragSelectedEventArgs:EventArgs
     {
         IList _selectedItems;
-        public IList SlectedItems
+        public IList SelectedItems
         {
             get
             {
@@ -24,13 +24,13 @@ namespace Zennolio.Module.WebDisk.Custom
 
         public DragSelectedEventArgs(IList selectedItems)
         {
-            // A null list is rejected, so SlectedItems is never null. The list is kept by
+            // A null list is rejected, so SelectedItems is never null. The list is kept by
             // reference.
             if (selectedItems == null)
             {
                 throw new ArgumentNullException("selectedItems");
             }
-            this.SlectedItems = selectedItems;
+            this.SelectedItems = selectedItems;
         }
     }
 }

@@ -42,8 +42,8 @@ namespace Zennolio.Module.WebDisk.Custom
         static void wc_DownloadDataCompleted(object sender, DownloadDataCompletedEventArgs e)
         {
         }
-        public delegate void ComplateDelegate(Image i, string u, BitmapImage b);
-        public static event ComplateDelegate OnComplate;
+        public delegate void CompleteDelegate(Image i, string u, BitmapImage b);
+        public static event CompleteDelegate OnComplete;
         static Queue<ImageQueueInfo> Stacks = new Queue<ImageQueueInfo>();
 
         static AutoResetEvent autoEvent;
@@ -134,13 +134,13 @@ namespace Zennolio.Module.WebDisk.Custom
                         // here.
                         if (bmp.CanFreeze) bmp.Freeze();
 
-                        // Raises OnComplate on the image's dispatcher, so handlers run on the UI
+                        // Raises OnComplete on the image's dispatcher, so handlers run on the UI
                         // thread.
                         j.image.Dispatcher.BeginInvoke(new Action<ImageQueueInfo, BitmapImage>((i, b) =>
                         {
-                            if (OnComplate != null)
+                            if (OnComplete != null)
                             {
-                                OnComplate(i.image, i.url, b);
+                                OnComplete(i.image, i.url, b);
                             }
                         }), j, bmp);
                     }

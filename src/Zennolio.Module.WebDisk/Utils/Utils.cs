@@ -55,7 +55,7 @@ namespace Zennolio.Module.WebDisk.Utils
         /// flash lists, so it always gets the video icon (Code 6). A switch over Code elsewhere
         /// must keep the same numbering.
         /// </summary>
-        public static List<Ext> GetExtDataSouce()
+        public static List<Ext> GetExtDataSource()
         {
             List<Ext> result = new List<Ext>() { 
                 new Ext(){Code =1,Names=ext_Folder.ToString()},
@@ -88,7 +88,7 @@ namespace Zennolio.Module.WebDisk.Utils
             {
                 if (ExtDataSource == null)
                 {
-                    ExtDataSource = GetExtDataSouce();
+                    ExtDataSource = GetExtDataSource();
                 }
                 //文件扩展名
                 string extName = value.ToString().Split('.').Last();
@@ -160,7 +160,7 @@ namespace Zennolio.Module.WebDisk.Utils
             {
                 if (ExtDataSource == null)
                 {
-                    ExtDataSource = GetExtDataSouce();
+                    ExtDataSource = GetExtDataSource();
                 }
                 //文件扩展名
                 string extName = value.ToString().Split('.').Last();

@@ -48,10 +48,10 @@ namespace Zennolio.Module.WebDisk.Views
         {
             try
             {
-                if (e.SlectedItems.Count > 0)
+                if (e.SelectedItems.Count > 0)
                 {
                     model = 1;
-                    List<HQ_WebDiskFile> ListHQ_WebDiskFile = Zennolio.Module.WebDisk.Utils.Utils.ConvertIListToList<HQ_WebDiskFile>(e.SlectedItems);
+                    List<HQ_WebDiskFile> ListHQ_WebDiskFile = Zennolio.Module.WebDisk.Utils.Utils.ConvertIListToList<HQ_WebDiskFile>(e.SelectedItems);
                     if (ListHQ_WebDiskFile != null)
                     {
                         // If every item is selected, IsSelectAll is set instead of marking items
