@@ -65,7 +65,7 @@ namespace Zennolio.Module.Experiment.ViewModel
         private static extern bool ReleaseDC(IntPtr hWnd, IntPtr hDc);
 
         private Point m_ControlPoint;
-        private Visibility m_ToolboxVisbility = Visibility.Collapsed;
+        private Visibility m_ToolboxVisibility = Visibility.Collapsed;
         private Visibility m_IsShowProcess;
         private ToolsEnum m_CurrentToolName;
         private int m_ProcessValue_btn1;
@@ -174,13 +174,13 @@ namespace Zennolio.Module.Experiment.ViewModel
         /// <summary>
         /// 工具显示隐藏
         /// </summary>
-        public Visibility ToolboxVisbility
+        public Visibility ToolboxVisibility
         {
-            get { return m_ToolboxVisbility; }
+            get { return m_ToolboxVisibility; }
             set
             {
-                m_ToolboxVisbility = value;
-                RaisePropertyChangedEvent("ToolboxVisbility");
+                m_ToolboxVisibility = value;
+                RaisePropertyChangedEvent("ToolboxVisibility");
             }
 
         }
@@ -292,7 +292,7 @@ namespace Zennolio.Module.Experiment.ViewModel
                     {
                         ControlPoint= new Point();
                         ControlPoint = element.TransformToAncestor(FindVisualParent<Window>(UCExperiment)).Transform(new Point(0, 0));
-                        ToolboxVisbility = Visibility.Visible;
+                        ToolboxVisibility = Visibility.Visible;
                         var window = FindVisualParent<Window>(UCExperiment);
                         var experimentRegion = window.FindName("UCExperimentRegion") as ContentControl;
                         experimentRegion.Visibility = Visibility.Visible;
