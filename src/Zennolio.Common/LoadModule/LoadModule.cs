@@ -76,7 +76,7 @@ namespace Zennolio.Common.LoadModule
             }
         }
 
-        public static void PersonCenterModul()
+        public static void PersonCenterModule()
         {
             moduleManager.LoadModule("Zennolio.Module.PersonalCenter");
         }
