@@ -442,7 +442,7 @@ namespace Zennolio.Common.Custom
                 {
                     ChildrenList = new List<HardDiskPartition>();
                     HardDiskPartition hard = null;
-                    foreach (ManagementObject mo in searcher.Get())
+                    foreach (ManagementObject mo in disks)
                     {
                         int drivetype = Convert.ToInt32(mo["DriveType"]);
                         //判断是否为固定磁盘

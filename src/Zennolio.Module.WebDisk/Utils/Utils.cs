@@ -542,7 +542,7 @@ namespace Zennolio.Module.WebDisk.Utils
                 {
                     result = new List<HardDiskPartition>();
                     HardDiskPartition diskItem = null;
-                    foreach (ManagementObject obj in searcher.Get())
+                    foreach (ManagementObject obj in objCol)
                     {
                         int driveType = System.Convert.ToInt32(obj["DriveType"]);
                         // System.IO.DriveType.Fixed is 3, the same number WMI uses for a local
